@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Forms;
+
+namespace PelvaZa.Scheduler;
+
+/// <summary>
+/// This grid column shows and edits its cells as TimeCell.
+/// </summary>
+public class TimeColumn : DataGridViewColumn
+{
+    public TimeColumn()
+        : base(new TimeCell())
+    {
+    }
+
+    public override DataGridViewCell CellTemplate
+    {
+        get => base.CellTemplate;
+        set
+        {
+            // Null is passed through to the base. Any other template must be of a type that
+            // TimeCell can be assigned to.
+            if (value != null && !value.GetType().IsAssignableFrom(typeof(TimeCell)))
+                throw new InvalidCastException("Must be a TimeCell");
+            base.CellTemplate = value;
+        }
+    }
+
+    public static string Copyright { get; } = "Copyright © Sam Porter 2022";
+}
