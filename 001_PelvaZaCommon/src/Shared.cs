@@ -1,0 +1,78 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PelvaZa.Common
+{
+    /// <summary>
+    /// State and helpers shared by all the plug-ins. This part holds the theme: the colours the
+    /// host reports, kept here by whichever panel hears them, and the painting that applies them.
+    /// </summary>
+    public static partial class Shared
+    {
+        public static string FmsThemeName { get; set; } = string.Empty;
+        public static bool FmsThemeIsDark { get; set; }
+        public static Color FmsForeColor { get; set; } = SystemColors.ControlText;
+        public static Color FmsBackColor { get; set; } = SystemColors.Window;
+        public static Color FmsPanlColor { get; set; } = SystemColors.Control;
+        public static Color FmsDisabledColor => SystemColors.GrayText;
+
+        public static void ChangeUserControlColors(UserControl userControl, string themeName)
+        {
+            FmsThemeName = themeName;
+            userControl.BackColor = FmsPanlColor;
+            userControl.ForeColor = FmsForeColor;
+        }
+
+        public static void ChangeFormColors(Form form, string themeName)
+        {
+            FmsThemeName = themeName;
+            form.BackColor = FmsPanlColor;
+            form.ForeColor = FmsForeColor;
+        }
+
+        /// <summary>
+        /// Gives every control under the parent the theme's colours: entry fields and lists the
+        /// back colour, everything else the panel colour.
+        /// </summary>
+        public static void ChangeControlColors(Control parent, Control.ControlCollection controls)
+        {
+            foreach (Control control in controls)
+            {
+                var isEntry = control is TextBoxBase || control is ComboBox || control is UpDownBase
+                              || control is ListBox || control is ListView || control is DataGridView;
+                control.BackColor = isEntry ? FmsBackColor : FmsPanlColor;
+                control.ForeColor = FmsForeColor;
+                if (control is DataGridView grid)
+                {
+                    grid.BackgroundColor = FmsBackColor;
+                    grid.DefaultCellStyle.BackColor = FmsBackColor;
+                    grid.DefaultCellStyle.ForeColor = FmsForeColor;
+                }
+                ChangeControlColors(control, control.Controls);
+            }
+        }
+
+        /// <summary>Flat buttons show the theme's colours when the mouse is over or down on them.</summary>
+        public static void SetButtonFocusColors(Control.ControlCollection controls)
+        {
+            foreach (Control control in controls)
+            {
+                if (control is Button button && button.FlatStyle == FlatStyle.Flat)
+                {
+                    button.FlatAppearance.MouseOverBackColor = FmsBackColor;
+                    button.FlatAppearance.MouseDownBackColor = FmsBackColor;
+                }
+                SetButtonFocusColors(control.Controls);
+            }
+        }
+
+        /// <summary>Draws a flat button's border in the text colour, or grey while it is disabled.</summary>
+        public static void PaintButton(object sender, PaintEventArgs e)
+        {
+            if (!(sender is Button button)) return;
+            button.FlatAppearance.BorderSize = 0;
+            ControlPaint.DrawBorder(e.Graphics, button.ClientRectangle,
+                button.Enabled ? FmsForeColor : FmsDisabledColor, ButtonBorderStyle.Solid);
+        }
+    }
+}
