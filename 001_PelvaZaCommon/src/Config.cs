@@ -15,9 +15,9 @@ namespace PelvaZa.Common
     /// Static settings access for the add-on. Every getter swallows lookup and parse failures and
     /// returns the caller's default instead of throwing.
     /// </summary>
-    public static class Config
+    public static class FmsConfig
     {
-        static Config()
+        static FmsConfig()
         {
             BuildConfigObjects();
         }

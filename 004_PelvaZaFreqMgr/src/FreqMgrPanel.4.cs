@@ -460,7 +460,7 @@ namespace PelvaZa.FreqMgr
             }
         }
 
-        private void EnqueueFreqRecord(bool flagged, bool locked)
+        private void EnqueueFreqRecord(bool flagged = false, bool locked = false)
         {
             // WindowType values are shifted down by one to index _filterTypes, so the first
             // WindowType member maps to -1 and would throw IndexOutOfRangeException.

@@ -194,7 +194,7 @@ namespace PelvaZa.FreqMgr
     /// Spins until DataTable.Select succeeds and swallows every exception, including a malformed
     /// filter. A filter that can never parse would loop forever on this thread.
     /// </summary>
-    private DataRow[] StationTableSelect(string sel, bool isGroup)
+    private DataRow[] StationTableSelect(string sel, bool isGroup = false)
     {
       DataRow[] rows = null;
       var ok = false;

@@ -4,15 +4,10 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using PelvaZa.Common;
-using PelvaZa.FreqMgr.DataManager;
-using PelvaZa.FreqMgr.Forms;
 using SDRSharp.Radio;
 
 namespace PelvaZa.FreqMgr
 {
-    [DesignTimeVisible(true)]
-    [Category("PelvaZa")]
-    [Description("FreqMgr Plugin")]
     public sealed partial class FreqMgrPanel : UserControl
     {
         /// <summary>

@@ -20,7 +20,7 @@ namespace PelvaZa.FreqMgr
 
         internal string PluginPosition { get; set; }
 
-        private readonly FreqMgrCollapsiblePanel _parent;
+        private readonly FreqMgrPanel _parent;
         private Font _lvFont;
 
         private IContainer components;
@@ -51,7 +51,7 @@ namespace PelvaZa.FreqMgr
 
         private readonly ToolTip _copyResult = new ToolTip();
 
-        internal ScanDecisionsPlugin(FreqMgrCollapsiblePanel parent, float fontSize)
+        internal ScanDecisionsPlugin(FreqMgrPanel parent, float fontSize)
         {
             InitializeComponent();
             _lvFont = new Font(Font.FontFamily, fontSize);

@@ -13,7 +13,7 @@ namespace PelvaZa.FreqMgr
 
         private Pen _dividerPen;
 
-        private readonly FreqMgrCollapsiblePanel _parent;
+        private readonly FreqMgrPanel _parent;
         private Font _lvFont;
 
         protected override CreateParams CreateParams
@@ -30,7 +30,7 @@ namespace PelvaZa.FreqMgr
         }
 
         private readonly ToolTip _copyResult = new ToolTip();
-        internal ScanDecisionsWindow(FreqMgrCollapsiblePanel parent, float fontSize)
+        internal ScanDecisionsWindow(FreqMgrPanel parent, float fontSize)
         {
             InitializeComponent();
 

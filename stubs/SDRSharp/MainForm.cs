@@ -86,6 +86,7 @@ namespace SDRSharp
             pluginPanel.Controls.AddRange(stack.ToArray());
 
             PropertyChanged += (s, e) => ShowTuning();
+            PropertyChanged += (s, e) => InvalidateSpectrumGraphics();
             ShowTuning();
             _refresh.Tick += (s, e) => { if (IsPlaying) _spectrum.Invalidate(); };
             _refresh.Start();
@@ -165,9 +166,9 @@ namespace SDRSharp
 
         public void StartRadio() => IsPlaying = true;
 
-        public void Perform() => _spectrum.Invalidate();
+        public void Perform() => InvalidateSpectrumGraphics();
 
-        public void InvalidateSpectrumGraphics() => _spectrum.Invalidate();
+        public void InvalidateSpectrumGraphics() => _spectrum?.Invalidate();
 
         public IEnumerable<ISharpPlugin> GetSharpPlugins() => _plugins;
 
