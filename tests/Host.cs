@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using PelvaZa.Common;
 using SDRSharp;
 using SDRSharp.Common;
 using Xunit;
@@ -10,11 +15,18 @@ using Xunit;
 
 namespace PelvaZa.Tests
 {
-    /// <summary>The host stand-in's window with the given plug-ins, shown and pumped as a user would see it.</summary>
+    /// <summary>
+    /// The host stand-in's window with the given plug-ins, shown and pumped as a user would see
+    /// it. Every message box that opens meanwhile is closed and kept in Dialogs.
+    /// </summary>
     internal sealed class Host : IDisposable
     {
+        private readonly System.Windows.Forms.Timer _dialogWatch = new() { Interval = 100 };
+
         public Host(params ISharpPlugin[] plugins)
         {
+            _dialogWatch.Tick += (s, e) => CloseMessageBoxes();
+            _dialogWatch.Start();
             Window = new MainForm(plugins);
             Window.Show();
             Pump();
@@ -22,8 +34,55 @@ namespace PelvaZa.Tests
 
         public MainForm Window { get; }
 
+        public List<string> Dialogs { get; } = new();
+
+        /// <summary>A fresh settings file and no databases, with the given settings.</summary>
+        public static void Reset(params string[] keysAndValues)
+        {
+            foreach (var file in Directory.GetFiles(Shared.DatabasePath, "*.db")) File.Delete(file);
+            File.WriteAllText(Shared.DatabasePath + "PelvaZa.FreqMgr.Config", "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings/></configuration>");
+            FmsConfig.SaveSetting("CurrentDatabase", string.Empty);
+            for (var i = 0; i < keysAndValues.Length; i += 2) FmsConfig.SaveSetting(keysAndValues[i], keysAndValues[i + 1]);
+            Shared.BuildConnectionString();
+        }
+
+        /// <summary>Runs SQL on the current frequency database and returns the first value.</summary>
+        public static object Sql(string sql)
+        {
+            using (var conn = Shared.GetSqlConnection())
+                return new SQLiteCommand(sql, conn).ExecuteScalar();
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control =>
             (T)parent.Controls.Find(name, true).Single();
+
+        public static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        /// <summary>Runs the action on the thread that owns the control.</summary>
+        public static void On(Control control, Action action)
+        {
+            if (control.InvokeRequired) control.Invoke(action);
+            else action();
+        }
+
+        /// <summary>
+        /// Runs the action on the first open form of the type once it shows, from whatever message
+        /// loop runs next on this thread (a modal dialog's included).
+        /// </summary>
+        public static void WhenOpen<T>(Action<T> action) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                timer.Stop();
+                timer.Dispose();
+                On(form, () => action(form));
+            };
+            timer.Start();
+        }
 
         /// <summary>Runs the message loop until the condition holds or the time is up.</summary>
         public static bool Pump(Func<bool> until = null, int milliseconds = 300)
@@ -38,11 +97,22 @@ namespace PelvaZa.Tests
             return until == null;
         }
 
+        private void CloseMessageBoxes()
+        {
+            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
+                Dialogs.Add($"{box.Text}: {text}");
+                On(box, box.Close);
+            }
+        }
+
         public void Dispose()
         {
             Window.Close();
             Window.Dispose();
             Pump();
+            _dialogWatch.Dispose();
         }
     }
 }

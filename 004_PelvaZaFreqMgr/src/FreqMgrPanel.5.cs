@@ -509,6 +509,8 @@ namespace PelvaZa.FreqMgr
           EditForm.Icon = _mfIcon;
           EditForm.ShowDialog();
         }
+        // Cleared once the editor is closed, so the next Edit click opens a new one.
+        EditForm = null;
         if (scanFreqRB.Checked && _scanCanScan) LoadScanFreqTable();
       }
       catch
