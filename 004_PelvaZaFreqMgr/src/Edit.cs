@@ -84,7 +84,7 @@ namespace PelvaZa.FreqMgr
                         box.Checked = Convert.ToInt32(value) != 0;
                         break;
                     case ComboBox combo when field[3] == "Z":
-                        combo.SelectedValue = value;
+                        combo.SelectedIndex = Shared.StepSizeTable.Rows.IndexOf(Shared.StepSizeTable.Select($"Value = {value}").FirstOrDefault());
                         break;
                     case Control input:
                         input.Text = Convert.ToString(value, CultureInfo.InvariantCulture);
@@ -136,11 +136,7 @@ namespace PelvaZa.FreqMgr
                         case "W": combo.Items.AddRange(filterTypes); break;
                         case "P": combo.Items.AddRange(Names("select Name from Protocol order by Name")); break;
                         case "S": combo.Items.AddRange(Names("select Name from Service order by Name")); break;
-                        case "Z":
-                            combo.DisplayMember = "Name";
-                            combo.ValueMember = "Value";
-                            combo.DataSource = Shared.StepSizeTable.Copy();
-                            break;
+                        case "Z": combo.Items.AddRange(Shared.StepSizeTable.Rows.Cast<DataRow>().Select(r => r["Name"]).ToArray()); break;
                     }
                 }
                 _inputs[field[2]] = input;
@@ -222,7 +218,7 @@ namespace PelvaZa.FreqMgr
                 case CheckBox box:
                     return box.CheckState == CheckState.Indeterminate ? null : (object)(box.Checked ? 1 : 0);
                 case ComboBox combo when field[3] == "Z":
-                    return combo.SelectedValue;
+                    return combo.SelectedIndex < 0 ? null : Shared.StepSizeTable.Rows[combo.SelectedIndex]["Value"];
                 default:
                     if (!input.Enabled || (_ids != null && input.Text.Length == 0)) return null;
                     if (field[3] != "N") return input.Text;
