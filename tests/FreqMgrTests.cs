@@ -23,7 +23,7 @@ namespace PelvaZa.Tests
             Host.Reset();
             using (var host = new Host(new FreqMgrPlugin()))
             {
-                Assert.Empty(host.Dialogs);
+                Assert.Equal("", string.Join("\n", host.Dialogs));
                 Assert.True(File.Exists(Shared.DbFileName));
                 Assert.Equal(8L, Host.Sql("select count(*) from sqlite_master where type = 'table' and name in " +
                                           "('Data','Groups','GroupFreq','Protocol','Service','Version','Schedules','ScheduleDetails')"));
@@ -44,7 +44,7 @@ namespace PelvaZa.Tests
                 Assert.Equal("Calling channel", panel.CurrFrequencyData.Description);
                 host.Window.SetFrequency(145_512_500, false);
                 Assert.Equal(Shared.UnidText, panel.CurrFrequencyData.Description);
-                Assert.Empty(host.Dialogs);
+                Assert.Equal("", string.Join("\n", host.Dialogs));
             }
         }
 
@@ -68,7 +68,7 @@ namespace PelvaZa.Tests
                 Assert.Equal("Distress", Host.Sql("select Description from Data"));
                 Assert.Equal(0L, Host.Sql("select count(*) from GroupFreq"));
                 Assert.Equal("Distress", panel.CurrFrequencyData.Description);
-                Assert.Empty(host.Dialogs);
+                Assert.Equal("", string.Join("\n", host.Dialogs));
             }
         }
 
@@ -149,7 +149,7 @@ namespace PelvaZa.Tests
                 Assert.True(File.Exists(other));
                 host.Window.SetFrequency(145_500_000, false);
                 Assert.Equal("Nobody", panel.CurrFrequencyData.Description);
-                Assert.Empty(host.Dialogs);
+                Assert.Equal("", string.Join("\n", host.Dialogs));
             }
         }
     }

@@ -39,7 +39,7 @@ namespace PelvaZa.Tests
         /// <summary>A fresh settings file and no databases, with the given settings.</summary>
         public static void Reset(params string[] keysAndValues)
         {
-            foreach (var file in Directory.GetFiles(Shared.DatabasePath, "*.db")) File.Delete(file);
+            foreach (var file in Directory.GetFiles(Shared.DatabasePath, "*.db").Append(Shared.DatabasePath + "PelvaZa.FreqMgr.Browse.dat")) File.Delete(file);
             File.WriteAllText(Shared.DatabasePath + "PelvaZa.FreqMgr.Config", "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings/></configuration>");
             FmsConfig.SaveSetting("CurrentDatabase", string.Empty);
             for (var i = 0; i < keysAndValues.Length; i += 2) FmsConfig.SaveSetting(keysAndValues[i], keysAndValues[i + 1]);
@@ -58,6 +58,10 @@ namespace PelvaZa.Tests
 
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        /// <summary>Calls a method the window itself wires to a user's action.</summary>
+        public static void Call(object owner, string name, params object[] args) =>
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
 
         /// <summary>Runs the action on the thread that owns the control.</summary>
         public static void On(Control control, Action action)

@@ -480,8 +480,8 @@ namespace PelvaZa.FreqMgr
 
         /// <summary>
         /// Applies the layout saved when the window closed, one "Name,DisplayIndex,Width" entry per
-        /// line. A line that cannot be applied, or a missing file, ends the loop in the catch.
-        /// Entries already read stay applied.
+        /// line. Before the first close there is no file, and the default layout stays. A line
+        /// that cannot be applied ends the loop in the catch. Entries already read stay applied.
         /// </summary>
         private void GetColumnSettings()
         {
@@ -489,6 +489,7 @@ namespace PelvaZa.FreqMgr
             {
                 var columnFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +
                                  @"\PelvaZa.FreqMgr.Browse.dat";
+                if (!File.Exists(columnFile)) return;
 
                 using var sr = new StreamReader(columnFile);
                 string line;

@@ -154,6 +154,9 @@ namespace PelvaZa.FreqMgr
             if (_preventFreqChangeRecursion)
             {
                 _preventFreqChangeRecursion = false;
+                // The import's own frequency change is consumed here; the imported description
+                // must not pick the record for a later, different frequency.
+                _importedRecord = false;
                 return;
             }
 
