@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using PelvaZa.Common;
 using PelvaZa.FreqMgr;
 using Xunit;
 
@@ -85,6 +86,140 @@ namespace PelvaZa.Tests
                     Assert.Equal("Calling", dgv.SelectedRows.Cast<DataGridViewRow>().Single().Cells["Description"].Value);
                 });
                 Assert.Equal("", string.Join("\n", host.Dialogs));
+            }
+        }
+    
+        private static Browse Reopen(FreqMgrPanel panel)
+        {
+            Host.Find<Button>(panel, "browseButton").PerformClick();
+            Assert.True(Host.Pump(() => panel.BrowseForm != null && panel.BrowseForm.Visible));
+            Host.Pump();
+            return panel.BrowseForm;
+        }
+
+        private static Edit EditSelected(Browse browse)
+        {
+            Host.Post(browse, () => Host.Find<Button>(browse, "editButton").PerformClick());
+            return Host.Open<Edit>();
+        }
+
+        [Fact]
+        public void BrowseEditsOneRowOrSeveral()
+        {
+            Stations();
+            var plugin = new FreqMgrPlugin();
+            using (var host = new Host(plugin))
+            {
+                InBrowse((FreqMgrPanel)plugin.Gui, (browse, dgv) =>
+                {
+                    Host.On(browse, () => Select(dgv, 0));
+                    var edit = EditSelected(browse);
+                    Host.On(edit, () =>
+                    {
+                        Assert.Equal("Tower", Host.Find<TextBox>(edit, "Description").Text);
+                        Host.Find<TextBox>(edit, "Description").Text = "Approach";
+                        Host.Find<Button>(edit, "saveButton").PerformClick();
+                    });
+                    Assert.True(Host.Pump(() => Column(dgv, "Description")[0] == "Approach"));
+
+                    Host.On(browse, () =>
+                    {
+                        Select(dgv, 0);
+                        dgv.Rows[1].Selected = true;
+                    });
+                    edit = EditSelected(browse);
+                    Host.On(edit, () =>
+                    {
+                        Assert.Equal("", Host.Find<TextBox>(edit, "Description").Text);
+                        Host.Find<TextBox>(edit, "City").Text = "Trondheim";
+                        Host.Find<Button>(edit, "saveButton").PerformClick();
+                    });
+                    Assert.True(Host.Pump(() => Column(dgv, "City").SequenceEqual(new[] { "Trondheim", "Trondheim", "Oslo" })));
+                    Assert.Equal(new[] { "Approach", "Guard", "Calling" }, Column(dgv, "Description"));
+                });
+                Assert.Equal("", string.Join("\n", host.Dialogs));
+            }
+        }
+
+        [Fact]
+        public void BrowseDeletesAndTogglesFlaggedAndIgnored()
+        {
+            Stations();
+            Host.Sql("insert into Groups (Name) values ('Air')");
+            Host.Sql("insert into GroupFreq (GroupId, FreqId) values (2, 1)");
+            Host.Sql("insert into Schedules (Name) values ('Morning')");
+            Host.Sql("insert into ScheduleDetails (SchedId, StartDateTime, FreqId) values (1, '2026-12-14 08:00', 1)");
+            var plugin = new FreqMgrPlugin();
+            using (var host = new Host(plugin))
+            {
+                InBrowse((FreqMgrPanel)plugin.Gui, (browse, dgv) =>
+                {
+                    Host.On(browse, () => Select(dgv, 0));
+                    Host.Post(browse, () => Host.Find<Button>(browse, "deleteButton").PerformClick());
+                    Assert.True(Host.Pump(() => Column(dgv, "Description").SequenceEqual(new[] { "Guard", "Calling" })));
+                    Assert.Equal(0L, Host.Sql("select count(*) from Data where Id = 1"));
+                    Assert.Equal(0L, Host.Sql("select (select count(*) from GroupFreq) + (select count(*) from ScheduleDetails)"));
+
+                    Host.On(browse, () => Select(dgv, 0));
+                    Host.On(browse, () => Host.Field<ToolStripMenuItem>(browse, "menuFlagged").PerformClick());
+                    Host.On(browse, () => Select(dgv, 1));
+                    Host.On(browse, () => Host.Field<ToolStripMenuItem>(browse, "menuLocked").PerformClick());
+                    Assert.Equal(1L, Host.Sql("select Flagged from Data where Description = 'Guard'"));
+                    Assert.Equal(1L, Host.Sql("select Locked from Data where Description = 'Calling'"));
+                    Host.On(browse, () =>
+                    {
+                        Assert.Equal(Shared.GetColorFromString("FFFFE1").ToArgb(), RowBackColor(dgv, 0));
+                        Assert.Equal(Shared.GetColorFromString("ACA899").ToArgb(), RowBackColor(dgv, 1));
+                    });
+                    Host.On(browse, () => Select(dgv, 0));
+                    Host.On(browse, () => Host.Field<ToolStripMenuItem>(browse, "menuFlagged").PerformClick());
+                    Assert.Equal(0L, Host.Sql("select Flagged from Data where Description = 'Guard'"));
+                });
+                Assert.Equal(new[] { "Delete Frequency" }, host.Dialogs.Select(d => d.Split(':')[0]));
+            }
+        }
+
+        private static string DisplayOrder(DataGridView dgv) =>
+            string.Join(",", dgv.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex).Select(c => c.Name));
+
+        private static int RowBackColor(DataGridView dgv, int row)
+        {
+            _ = dgv.Rows[row].Cells["Description"].FormattedValue;
+            return dgv.Rows[row].DefaultCellStyle.BackColor.ToArgb();
+        }
+
+        [Fact]
+        public void BrowseKeepsItsPlaceAndColumnLayout()
+        {
+            Stations();
+            var plugin = new FreqMgrPlugin();
+            using (new Host(plugin))
+            {
+                var panel = (FreqMgrPanel)plugin.Gui;
+                var browse = Reopen(panel);
+                var dgv = Host.Field<DataGridView>(browse, "dgv");
+                string order = null;
+                Host.On(browse, () =>
+                {
+                    browse.Location = new System.Drawing.Point(123, 45);
+                    dgv.Columns["Description"].Width = 222;
+                    dgv.Columns["Description"].DisplayIndex = 0;
+                    order = DisplayOrder(dgv);
+                    browse.Close();
+                });
+                Assert.True(Host.Pump(() => panel.BrowseForm == null));
+                Host.Pump(milliseconds: 500);
+
+                browse = Reopen(panel);
+                dgv = Host.Field<DataGridView>(browse, "dgv");
+                Host.On(browse, () =>
+                {
+                    Assert.Equal(new System.Drawing.Point(123, 45), browse.Location);
+                    Assert.Equal(222, dgv.Columns["Description"].Width);
+                    Assert.Equal(order, DisplayOrder(dgv));
+                    browse.Close();
+                });
+                Host.Pump(() => panel.BrowseForm == null);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace PelvaZa.Tests
 {
     /// <summary>
     /// The host stand-in's window with the given plug-ins, shown and pumped as a user would see
-    /// it. Every message box that opens meanwhile is closed and kept in Dialogs.
+    /// it. Every message box that opens meanwhile is answered and kept in Dialogs.
     /// </summary>
     internal sealed class Host : IDisposable
     {
@@ -70,6 +70,16 @@ namespace PelvaZa.Tests
             else action();
         }
 
+        /// <summary>Starts the action on the control's thread without waiting, for one that opens a modal dialog.</summary>
+        public static void Post(Control control, Action action) => control.BeginInvoke(action);
+
+        /// <summary>Waits for a visible form of the type and returns it.</summary>
+        public static T Open<T>() where T : Form
+        {
+            Assert.True(Pump(() => Application.OpenForms.OfType<T>().Any(f => f.Visible)), typeof(T).Name + " did not open");
+            return Application.OpenForms.OfType<T>().First(f => f.Visible);
+        }
+
         /// <summary>
         /// Runs the action on the first open form of the type once it shows, from whatever message
         /// loop runs next on this thread (a modal dialog's included).
@@ -107,7 +117,13 @@ namespace PelvaZa.Tests
             {
                 var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
                 Dialogs.Add($"{box.Text}: {text}");
-                On(box, box.Close);
+                // Answered as a user who agrees: OK or Yes where the box offers it.
+                var agree = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") is "OK" or "Yes");
+                On(box, () =>
+                {
+                    if (agree != null) agree.PerformClick();
+                    else box.Close();
+                });
             }
         }
 

@@ -481,7 +481,7 @@ namespace PelvaZa.FreqMgr
         /// <summary>
         /// Applies the layout saved when the window closed, one "Name,DisplayIndex,Width" entry per
         /// line. Before the first close there is no file, and the default layout stays. A line
-        /// that cannot be applied ends the loop in the catch. Entries already read stay applied.
+        /// that cannot be applied ends the loop in the catch. Entries already applied stay.
         /// </summary>
         private void GetColumnSettings()
         {
@@ -491,15 +491,10 @@ namespace PelvaZa.FreqMgr
                                  @"\PelvaZa.FreqMgr.Browse.dat";
                 if (!File.Exists(columnFile)) return;
 
-                using var sr = new StreamReader(columnFile);
-                string line;
-                while ((line = sr.ReadLine()) != null)
+                // Applied from the leftmost place on, so each column moved into its place no
+                // longer shifts one already placed.
+                foreach (var line in File.ReadAllLines(columnFile).Where(l => l.Length > 0).OrderBy(l => Convert.ToInt32(l.Split(',')[1])))
                 {
-                    if (string.IsNullOrEmpty(line))
-                    {
-                        continue;
-                    }
-
                     var vals = line.Split(',');
                     dgv.Columns[vals[0]].DisplayIndex = Convert.ToInt32(vals[1]);
                     dgv.Columns[vals[0]].Width = Convert.ToInt32(vals[2]);
