@@ -53,6 +53,18 @@ namespace PelvaZa.Tests
                 return new SQLiteCommand(sql, conn).ExecuteScalar();
         }
 
+        /// <summary>The first column of every row the SQL returns.</summary>
+        public static string[] Names(string sql)
+        {
+            using (var conn = Shared.GetSqlConnection())
+            using (var reader = new SQLiteCommand(sql, conn).ExecuteReader())
+            {
+                var names = new List<string>();
+                while (reader.Read()) names.Add(reader.GetValue(0).ToString());
+                return names.ToArray();
+            }
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control =>
             (T)parent.Controls.Find(name, true).Single();
 

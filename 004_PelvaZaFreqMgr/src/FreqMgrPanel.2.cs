@@ -697,7 +697,7 @@ namespace PelvaZa.FreqMgr
             if (String.IsNullOrEmpty(_presetFreqs[idx])) return;
             if (_presetFreqs[idx][0] <= '\0') return;
             var fields = _presetFreqs[idx].Split('|');
-            var msg = $"F{label.Tag}: {Convert.ToInt32(fields[0]):N0}\n{_presetDescriptions[idx]}";
+            var msg = $"F{label.Tag}: {Convert.ToInt64(fields[0]):N0}\n{_presetDescriptions[idx]}";
 
             try
             {
@@ -735,8 +735,8 @@ namespace PelvaZa.FreqMgr
             var row = Convert.ToInt16(label.Tag) - 1;
             if (String.IsNullOrEmpty(_presetFreqs[row])) return;
             var fields = _presetFreqs[row].Split('|');
-            var freq = Convert.ToInt32(fields[0]);
-            var center = Convert.ToInt32(fields[1]);
+            var freq = Convert.ToInt64(fields[0]);
+            var center = Convert.ToInt64(fields[1]);
             if (freq == 0) return;
 
             _controlInterface.TuningStyle = TuningStyle.Free;

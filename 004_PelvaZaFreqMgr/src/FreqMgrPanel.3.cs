@@ -45,7 +45,7 @@ namespace PelvaZa.FreqMgr
 
             _presetDescriptions[index] = string.Empty;
             // Clears the stored setting by writing an empty value.
-            FmsConfig.SaveSetting($"preset{item.Tag}", string.Empty);
+            FmsConfig.SaveSetting($"Preset{item.Tag}", string.Empty);
         }
         #endregion
 

@@ -64,7 +64,7 @@ namespace SDRSharp.Common
 
         event CustomPaintEventHandler SpectrumAnalyzerCustomPaint;
 
-        void SetFrequency(long frequency, bool onlyMoveCenterFrequency);
+        void SetFrequency(long frequency, bool moveCenter);
         void StartRadio();
         void Perform();
         void InvalidateSpectrumGraphics();

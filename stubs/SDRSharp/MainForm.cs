@@ -152,16 +152,17 @@ namespace SDRSharp
         public int FFTResolution => 65_536;
         public float FFTOffset => 0;
 
-        public void SetFrequency(long frequency, bool onlyMoveCenterFrequency)
+        public void SetFrequency(long frequency, bool moveCenter)
         {
-            // The centre follows when the new frequency leaves the part of the span the tuning
-            // limit allows, or always with the centre marker style.
-            if (onlyMoveCenterFrequency || TuningStyle == TuningStyle.CenterMarker
+            // The centre moves with the frequency when asked to, always with the centre marker
+            // style, and otherwise when the frequency leaves the part of the span that the
+            // tuning limit allows.
+            if (moveCenter || TuningStyle == TuningStyle.CenterMarker
                 || Math.Abs(frequency - CenterFrequency) > TuningLimit * TunableBandwidth / 2)
             {
                 CenterFrequency = frequency;
             }
-            if (!onlyMoveCenterFrequency) Frequency = frequency;
+            Frequency = frequency;
         }
 
         public void StartRadio() => IsPlaying = true;
