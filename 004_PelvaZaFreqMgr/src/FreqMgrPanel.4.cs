@@ -306,6 +306,12 @@ namespace PelvaZa.FreqMgr
 
                 scanButton.Text = @"Stop";
 
+                // Taken at every start, since the host reports a TunableBandwidth change only
+                // when it happens; every spectrum index calculation uses these.
+                _tunableBandwidth = _controlInterface.TunableBandwidth;
+                _scanHalfSpectrumSize = _tunableBandwidth / 2;
+                _scanResolutionScale = (float)_controlInterface.FFTResolution / _tunableBandwidth;
+
                 // The bin buffer takes the larger of FFT resolution and tunable bandwidth in
                 // high-resolution mode and the smaller otherwise.
                 _scanSpectrumBins = _scanHiRes

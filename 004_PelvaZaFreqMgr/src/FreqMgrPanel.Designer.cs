@@ -431,7 +431,6 @@ namespace PelvaZa.FreqMgr
             scanFlagButton.TabIndex = 23;
             scanFlagButton.Text = "Flag";
             scanFlagButton.UseVisualStyleBackColor = true;
-            scanFlagButton.Click += this.ScanFlagButtonClick;
             scanFlagButton.Paint += new System.Windows.Forms.PaintEventHandler(this.PaintButton);
             // 
             // scanFreqPanel
@@ -605,7 +604,6 @@ namespace PelvaZa.FreqMgr
             scanHoldButton.TabIndex = 21;
             scanHoldButton.Text = "Hold";
             scanHoldButton.UseVisualStyleBackColor = true;
-            scanHoldButton.Click += this.ScanHoldButtonClick;
             scanHoldButton.Paint += new System.Windows.Forms.PaintEventHandler(this.PaintButton);
             // 
             // scanLockOutButton
@@ -620,7 +618,6 @@ namespace PelvaZa.FreqMgr
             scanLockOutButton.TabIndex = 24;
             scanLockOutButton.Text = "Ign";
             scanLockOutButton.UseVisualStyleBackColor = true;
-            scanLockOutButton.Click += this.ScanLockOutButtonClick;
             scanLockOutButton.Paint += new System.Windows.Forms.PaintEventHandler(this.PaintButton);
             // 
             // secDelay
@@ -667,7 +664,6 @@ namespace PelvaZa.FreqMgr
             scanSkipButton.TabIndex = 22;
             scanSkipButton.Text = "Skip";
             scanSkipButton.UseVisualStyleBackColor = true;
-            scanSkipButton.Click += this.ScanSkipButtonClick;
             scanSkipButton.Paint += new System.Windows.Forms.PaintEventHandler(this.PaintButton);
             // 
             // toolsMenu
