@@ -119,6 +119,12 @@ namespace PelvaZa.ScannerDecisions
 
         private void UpdateListBox(object sender, DecisionEventArgs e)
         {
+            // The scanner decides on a background task; the list is changed on its own thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => UpdateListBox(sender, e)));
+                return;
+            }
             Shared.ScanDecUpdateListBox(ref lv, e);
         }
 

@@ -50,10 +50,6 @@ namespace SDRSharp
             SquelchThreshold = 50;
             TuningStyle = TuningStyle.Free;
             TuningLimit = 0.4f;
-            ThemeName = "Default";
-            ThemeForeColor = SystemColors.ControlText;
-            ThemeBackColor = SystemColors.Control;
-            ThemePanelColor = SystemColors.Control;
 
             var filterTypeComboBox = new ComboBox { Name = "filterTypeComboBox", DropDownStyle = ComboBoxStyle.DropDownList, Width = 150 };
             filterTypeComboBox.Items.AddRange(new object[] { "Hamming", "Blackman-Harris", "Blackman-Harris 4", "Blackman-Harris 7", "Hann-Poisson", "Youssef" });
@@ -82,6 +78,12 @@ namespace SDRSharp
                 stack.Add(new Label { Text = plugin.DisplayName, Dock = DockStyle.Top, Font = new Font(Font, FontStyle.Bold) });
                 stack.Add(gui);
             }
+            // The theme is applied once the plug-ins listen, so they hear its colours.
+            ThemeForeColor = SystemColors.ControlText;
+            ThemeBackColor = SystemColors.Window;
+            ThemePanelColor = SystemColors.Control;
+            ThemeName = "Default";
+
             stack.Reverse();
             pluginPanel.Controls.AddRange(stack.ToArray());
 

@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Windows.Forms;
+using PelvaZa.Common;
+using PelvaZa.FreqMgr;
+using ScanDecisionsPlugin = PelvaZa.ScannerDecisions.ScanDecisionsPlugin;
+using Xunit;
+
+namespace PelvaZa.Tests
+{
+    public class ScanDecisionsTests
+    {
+        [Fact]
+        public void TheScannersDecisionsAreListedLiveThenErasedCopiedAndResized()
+        {
+            ScannerTests.Carriers("145500000 -30");
+            Host.Reset("ScanLowerFreq", "145000000", "ScanUpperFreq", "146000000", "ScanMinimumDb", "-50", "ScanSnapToStepSize", "True");
+            var freqMgr = new FreqMgrPlugin();
+            var decisions = new ScanDecisionsPlugin();
+            using (var host = new Host(freqMgr, decisions))
+            {
+                host.Window.StepSize = 12_500;
+                var lv = Host.Find<ListView>(decisions.Gui, "lv");
+                Host.Pump(milliseconds: 3500);
+                ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
+                Assert.True(Host.Pump(() => lv.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "145,500,000")));
+                ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
+                Host.Pump();
+                var rows = lv.Items.Cast<ListViewItem>().ToList();
+                var first = rows.FindIndex(i => i.SubItems[1].Text == "145,500,000");
+                Assert.Equal("divider", rows[first - 1].Tag);
+                Assert.Equal("-30dBFS tuned", rows[first].SubItems[3].Text);
+                Assert.Equal(Shared.UnidText, rows[first + 1].SubItems[3].Text);
+                Assert.Equal("", rows[first + 1].SubItems[1].Text);
+
+                Host.Find<Button>(decisions.Gui, "decisionsCopyButton").PerformClick();
+                var copied = Clipboard.GetText().Split('\n').Select(l => l.TrimEnd('\r', ' ')).ToList();
+                Assert.Equal(rows.Count, copied.Count - 1);
+                Assert.Equal(new string('—', 80), copied[first - 1]);
+                Assert.Equal("145,500,000 -30dBFS tuned", copied[first].Trim());
+
+                var size = lv.Font.Size;
+                Host.Find<Button>(decisions.Gui, "fontLarger").PerformClick();
+                Host.Find<Button>(decisions.Gui, "fontLarger").PerformClick();
+                Host.Find<Button>(decisions.Gui, "fontSmaller").PerformClick();
+                Assert.Equal(size + 1, lv.Font.Size);
+
+                Host.Find<Button>(decisions.Gui, "decisionsEraseButton").PerformClick();
+                Assert.Empty(lv.Items);
+                Assert.Equal("", string.Join("\n", host.Dialogs));
+            }
+
+            var again = new ScanDecisionsPlugin();
+            using (new Host(again))
+            {
+                Assert.Equal(FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0), (decimal)Host.Find<ListView>(again.Gui, "lv").Font.Size);
+                Assert.NotEqual(0, FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0));
+            }
+        }
+    }
+}
