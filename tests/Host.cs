@@ -73,7 +73,8 @@ namespace PelvaZa.Tests
 
         /// <summary>Calls a method the window itself wires to a user's action.</summary>
         public static void Call(object owner, string name, params object[] args) =>
-            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+            (owner as Type ?? owner.GetType()).GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(owner is Type ? null : owner, args);
 
         /// <summary>Runs the action on the thread that owns the control.</summary>
         public static void On(Control control, Action action)

@@ -724,7 +724,7 @@ namespace PelvaZa.ScannerMetrics
                     break;
                 case 1: f = new Reports(_pfIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Duration);
                     break;
-                case 2: f = new Reports(_pfIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Times);
+                case 2: f = new ReportBusiestTimesForFreq(_pfIcon);
                     break;
             }
 
