@@ -22,7 +22,7 @@ namespace PelvaZa.Tests
                 var lv = Host.Find<ListView>(decisions.Gui, "lv");
                 Host.Pump(milliseconds: 3500);
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
-                Assert.True(Host.Pump(() => lv.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "145,500,000")));
+                Assert.True(Host.Pump(() => lv.Items.Cast<ListViewItem>().Any(i => i.SubItems[3].Text == Shared.UnidText)));
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
                 Host.Pump();
                 var rows = lv.Items.Cast<ListViewItem>().ToList();

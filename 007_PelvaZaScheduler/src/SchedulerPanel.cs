@@ -260,8 +260,9 @@ namespace PelvaZa.Scheduler
                 _fileTarget = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\PelvaZa.Scheduler.Logs\" +
                               DateTime.Now.ToString("yyyy-MM-dd HH꞉mm") + ".log";
 
-                StartSchedulerTimer();
+                // Set first: a start that fails reports a status that clears it again.
                 _started = true;
+                StartSchedulerTimer();
             }
             else
             {
@@ -286,6 +287,12 @@ namespace PelvaZa.Scheduler
         /// </summary>
         private void SchedulerTimerOnNextEventStatus(object sender, NextEventFiredArgs e)
         {
+            // The timer reports from a thread-pool thread; the labels change on the panel's own.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => SchedulerTimerOnNextEventStatus(sender, e)));
+                return;
+            }
             labelNextEventDate.Text = e.NextEvent!.StartDateTime.ToShortDateString();
             labelNextEvent.Text = "At " + e.NextEvent.StartDateTime.ToString("HH:mm") +
                                   " tune to " + e.NextEvent.Frequency.ToString("N0") + " Hertz";
@@ -322,6 +329,11 @@ namespace PelvaZa.Scheduler
         /// </summary>
         private void SchedulerTimerOnUpdateStatus(object sender, StatusEventFiredArgs e)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => SchedulerTimerOnUpdateStatus(sender, e)));
+                return;
+            }
             switch (e.Status)
             {
                 case Utilities.StatusCodes.Stopped:
