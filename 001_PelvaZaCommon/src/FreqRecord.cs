@@ -16,7 +16,7 @@ namespace PelvaZa.Common
         public string Service { get; set; } = string.Empty;
         public int ShiftEnabled { get; set; }
         public long Shift { get; set; }
-        public string FilterType { get; set; } = string.Empty;
+        public string FilterType { get; set; }
         public int FilterBandwidth { get; set; }
         public int FilterOrder { get; set; }
         public int SquelchEnabled { get; set; }

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace PelvaZa.DataTools
 {
+    using Common = PelvaZa.Common.Common;
+
     /// <summary>
     /// Downloads a zipped fixed-width schedule, unzips it into a temporary folder and turns each
     /// line with a numeric frequency into a FreqRecord. Results and failures reach the caller only
@@ -74,8 +76,8 @@ namespace PelvaZa.DataTools
                         }
 
                         Stream contentStream = await response.Content.ReadAsStreamAsync();
-                        await using (contentStream)
-                            await using (Stream fileStream = new FileStream(_zipFile, FileMode.Create, FileAccess.Write, FileShare.None, 8192, true))
+                        using (contentStream)
+                            using (Stream fileStream = new FileStream(_zipFile, FileMode.Create, FileAccess.Write, FileShare.None, 8192, true))
                             {
                                 decimal totalRead = 0;
                                 long totalReads = 0;
@@ -84,14 +86,14 @@ namespace PelvaZa.DataTools
 
                                 do
                                 {
-                                    int read = await contentStream.ReadAsync(buffer.AsMemory(0, buffer.Length), default);
+                                    int read = await contentStream.ReadAsync(buffer, 0, buffer.Length);
                                     if (read == 0)
                                     {
                                         isMoreToRead = false;
                                     }
                                     else
                                     {
-                                        await fileStream.WriteAsync(buffer.AsMemory(0, read), default);
+                                        await fileStream.WriteAsync(buffer, 0, read);
 
                                         totalRead += read;
                                         totalReads++;
@@ -314,13 +316,13 @@ namespace PelvaZa.DataTools
                                         // plus the letter becomes Lat, and the rest becomes Long,
                                         // e.g. "12N034E" gives "12N" and "034E". With neither
                                         // letter, both are cleared.
-                                        if (latLong.Contains('N')) //North Latitudes
+                                        if (latLong.Contains("N")) //North Latitudes
                                         {
                                             string[] items = latLong.Split(new[] { "N" }, StringSplitOptions.None);
                                             rec.Lat = items[0] + "N";
                                             rec.Long = items[1];
                                         }
-                                        else if (latLong.Contains('S')) //South Latitudes
+                                        else if (latLong.Contains("S")) //South Latitudes
                                         {
                                             string[] items = latLong.Split(new[] { "S" }, StringSplitOptions.None);
                                             rec.Lat = items[0] + "S";

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace PelvaZa.DataTools
 {
+    using Common = PelvaZa.Common.Common;
+
     /// <summary>
     /// Downloads an HTML page, reads the first table's data rows as trimmed cell text, and maps
     /// each row whose first cell is a decimal to a FreqRecord.

@@ -61,12 +61,12 @@ namespace PelvaZa.DataTools
                         }
 
                         var contentStream = await response.Content.ReadAsStreamAsync();
-                        await using (contentStream)
+                        using (contentStream)
                         {
                             Stream fileStream = new FileStream(_filePath,
                                 FileMode.Create, FileAccess.Write, FileShare.None, 8192, true);
 
-                            await using (fileStream)
+                            using (fileStream)
                             {
                                 (decimal totalRead, long totalReads) = (0, 0);
 
@@ -75,12 +75,12 @@ namespace PelvaZa.DataTools
 
                                 do
                                 {
-                                    var read = await contentStream.ReadAsync(buffer);
+                                    var read = await contentStream.ReadAsync(buffer, 0, buffer.Length);
                                     if (read == 0)
                                         isMoreToRead = false;
                                     else
                                     {
-                                        await fileStream.WriteAsync(buffer.AsMemory(0,read));
+                                        await fileStream.WriteAsync(buffer, 0, read);
 
                                         totalRead += read;
                                         totalReads += 1;
