@@ -28,7 +28,8 @@ namespace PelvaZa.Tests
             var dgv = Host.Field<DataGridView>(browse, "dgv");
             steps(browse, dgv);
             Host.On(browse, browse.Close);
-            Host.Pump(() => !browse.Visible);
+            // Browse runs on its own thread; the next step waits until that thread has disposed it.
+            Assert.True(Host.Pump(() => browse.IsDisposed));
         }
 
         private static string[] Column(DataGridView dgv, string name) =>
@@ -207,7 +208,7 @@ namespace PelvaZa.Tests
                     order = DisplayOrder(dgv);
                     browse.Close();
                 });
-                Assert.True(Host.Pump(() => panel.BrowseForm == null));
+                Assert.True(Host.Pump(() => browse.IsDisposed));
                 Host.Pump(milliseconds: 500);
 
                 browse = Reopen(panel);
@@ -219,7 +220,7 @@ namespace PelvaZa.Tests
                     Assert.Equal(order, DisplayOrder(dgv));
                     browse.Close();
                 });
-                Host.Pump(() => panel.BrowseForm == null);
+                Assert.True(Host.Pump(() => browse.IsDisposed));
             }
         }
     }

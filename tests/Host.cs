@@ -22,6 +22,7 @@ namespace PelvaZa.Tests
     internal sealed class Host : IDisposable
     {
         private readonly System.Windows.Forms.Timer _dialogWatch = new() { Interval = 100 };
+        private readonly HashSet<Form> _answered = new();
 
         public Host(params ISharpPlugin[] plugins)
         {
@@ -76,11 +77,31 @@ namespace PelvaZa.Tests
             (owner as Type ?? owner.GetType()).GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
                 .Invoke(owner is Type ? null : owner, args);
 
-        /// <summary>Runs the action on the thread that owns the control.</summary>
+        /// <summary>
+        /// Runs the action on the thread that owns the control, pumping this thread meanwhile, so
+        /// a message box the action opens is still answered; its exception is thrown here.
+        /// </summary>
         public static void On(Control control, Action action)
         {
-            if (control.InvokeRequired) control.Invoke(action);
-            else action();
+            if (!control.InvokeRequired)
+            {
+                action();
+                return;
+            }
+            Exception error = null;
+            var done = control.BeginInvoke(new Action(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            }));
+            Assert.True(Pump(() => done.IsCompleted, 20000), "The form's thread did not finish the step");
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         /// <summary>Starts the action on the control's thread without waiting, for one that opens a modal dialog.</summary>
@@ -126,17 +147,20 @@ namespace PelvaZa.Tests
 
         private void CloseMessageBoxes()
         {
-            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && !_answered.Contains(f)).ToList())
             {
+                _answered.Add(box);
                 var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
                 Dialogs.Add($"{box.Text}: {text}");
                 // Answered as a user who agrees: OK or Yes where the box offers it.
                 var agree = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") is "OK" or "Yes");
-                On(box, () =>
+                Action answer = () =>
                 {
                     if (agree != null) agree.PerformClick();
                     else box.Close();
-                });
+                };
+                if (box.InvokeRequired) box.BeginInvoke(answer);
+                else answer();
             }
         }
 

@@ -477,9 +477,13 @@ namespace PelvaZa.ScannerMetrics
                     Common.Cmd.ExecuteNonQuery();
 
                     // Once a row has been written there is data to report on.
-                    groupReports.Enabled = true;
-                    reportButton.ForeColor = Shared.FmsForeColor;
-                    reportButton.BackColor = Shared.FmsBackColor;
+                    // The controls belong to the panel's thread, not to this worker.
+                    BeginInvoke(new Action(() =>
+                    {
+                        groupReports.Enabled = true;
+                        reportButton.ForeColor = Shared.FmsForeColor;
+                        reportButton.BackColor = Shared.FmsBackColor;
+                    }));
                     worker.ReportProgress(0);
                 }
             }
@@ -492,6 +496,13 @@ namespace PelvaZa.ScannerMetrics
         private void Fm_FrequencyActivity(object sender, FreqMgrPanel.FrequencyActivityEventArgs e)
         {
             if (!_isRecording) return;
+            // The scanner reports from its own task; the queue and its label are kept on the
+            // panel's thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => Fm_FrequencyActivity(sender, e)));
+                return;
+            }
 
             try
             {
@@ -643,6 +654,9 @@ namespace PelvaZa.ScannerMetrics
                 _fm.FrequencyActivity += Fm_FrequencyActivity;
                 _fm.ScannerStateChanged += Fm_ScannerStateChanged;
 
+                // Elapsed then runs on the panel's thread, and so do the worker's progress and
+                // completion, which update the counters.
+                _queueTimer.SynchronizingObject = this;
                 _queueTimer.Elapsed += QueueTimerElapsed;
                 _queueMgr.WorkerReportsProgress = true;
                 _queueMgr.ProgressChanged += QueueMgrProgressChanged;
