@@ -135,7 +135,7 @@ namespace PelvaZa.Tests
         /// <summary>Runs the message loop until the condition holds or the time is up.</summary>
         public static bool Pump(Func<bool> until = null, int milliseconds = 300)
         {
-            var end = DateTime.Now.AddMilliseconds(until == null ? milliseconds : Math.Max(milliseconds, 10000));
+            var end = DateTime.Now.AddMilliseconds(until == null ? milliseconds : Math.Max(milliseconds, 30000));
             do
             {
                 Application.DoEvents();

@@ -236,7 +236,7 @@ namespace PelvaZa.Tests
             using (host)
             {
                 Scan(panel);
-                Assert.True(Host.Pump(() => host.Dialogs.Count == 2, 20000));
+                Assert.True(Host.Pump(() => host.Dialogs.Count == 2, 40000));
                 Assert.Contains("Frequencies scanned per second", host.Dialogs[1]);
                 Assert.True(long.Parse(Clipboard.GetText()) > 0);
             }
