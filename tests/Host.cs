@@ -23,6 +23,7 @@ namespace PelvaZa.Tests
     {
         private readonly System.Windows.Forms.Timer _dialogWatch = new() { Interval = 100 };
         private readonly HashSet<Form> _answered = new();
+        private readonly DateTime _shown;
 
         public Host(params ISharpPlugin[] plugins)
         {
@@ -30,6 +31,7 @@ namespace PelvaZa.Tests
             _dialogWatch.Start();
             Window = new MainForm(plugins);
             Window.Show();
+            _shown = DateTime.Now;
             Pump();
         }
 
@@ -166,6 +168,10 @@ namespace PelvaZa.Tests
 
         public void Dispose()
         {
+            // The Frequency Manager measures the spectrum on a thread of its own two seconds after
+            // it shows; the window stays until that has run.
+            var left = TimeSpan.FromSeconds(2.5) - (DateTime.Now - _shown);
+            if (left > TimeSpan.Zero) Pump(milliseconds: (int)left.TotalMilliseconds);
             Window.Close();
             Window.Dispose();
             Pump();
