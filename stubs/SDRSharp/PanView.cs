@@ -56,7 +56,6 @@ namespace SDRSharp.PanView
             var gridHeight = Height - 2 * AxisMargin;
             if (width > 1 && gridHeight > 1)
             {
-                var levels = new float[width];
                 var half = _control.TunableBandwidth / 2f;
                 var shown = _control.RFDisplayBandwidth / 2f;
                 var all = new float[_control.TunableBandwidth];
@@ -66,8 +65,7 @@ namespace SDRSharp.PanView
                 {
                     var offset = -shown + 2 * shown * x / width;
                     var bin = (int)Math.Min(all.Length - 1, Math.Max(0, (offset + half) * all.Length / (2 * half)));
-                    levels[x] = all[bin];
-                    points[x] = new PointF(AxisMargin + x, AxisMargin - levels[x] * gridHeight / DisplayRange);
+                    points[x] = new PointF(AxisMargin + x, AxisMargin - all[bin] * gridHeight / DisplayRange);
                 }
                 using (var pen = new Pen(Color.DeepSkyBlue))
                     e.Graphics.DrawLines(pen, points);
