@@ -103,8 +103,10 @@ namespace PelvaZa.Tests
                 Host.Sql("insert into Groups (Id, Name) values (2, 'Air')");
                 var groupList = Host.Find<ComboBox>(panel, "groupList");
                 Host.Call(panel, "LoadScanGroupList");
+                Host.Find<RadioButton>(panel, "scanGroupRB").PerformClick();
+                // The group list shows inside the panel, where a user can pick from it.
+                Assert.True(panel.ClientRectangle.Contains(panel.RectangleToClient(groupList.RectangleToScreen(groupList.ClientRectangle))));
                 groupList.SelectedIndex = groupList.FindStringExact("Air");
-                Host.Find<RadioButton>(panel, "scanGroupRB").Checked = true;
                 var tuned = Tuned(host);
 
                 Scan(panel);
@@ -127,6 +129,13 @@ namespace PelvaZa.Tests
             using (host)
             {
                 var hold = Host.Find<Button>(panel, "scanHoldButton");
+                // A refused range leaves the scanner as it was before the start.
+                var (lower, upper) = (Host.Find<NumericUpDown>(panel, "scanLowerFreqNud"), Host.Find<NumericUpDown>(panel, "scanUpperFreqNud"));
+                (lower.Value, upper.Value) = (145_500_000, 144_900_000);
+                Scan(panel);
+                Assert.Contains("Lower Frequency must be less than Upper Frequency", Assert.Single(host.Dialogs));
+                Assert.True(Host.Find<Panel>(panel, "scanTargetPanel").Enabled);
+                (lower.Value, upper.Value) = (145_000_000, 146_000_000);
                 Scan(panel);
                 Assert.True(Received(145_500_000));
                 hold.PerformClick();

@@ -182,6 +182,10 @@ namespace PelvaZa.FreqMgr
                         scanButton.Text = @"Scan";
                         scanGroupPanel.Enabled = true;
                         scanFreqPanel.Enabled = true;
+                        // Undoes the start as the empty-group check below does.
+                        SetScanButtonEventHandlers();
+                        scanTargetPanel.Enabled = menuPreferences.Enabled = true;
+                        IsScanning = false;
                         MessageBox.Show("Lower Frequency must be less than Upper Frequency", "ᶠᵐˢ Frequency Manager + Scanner Error",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;

@@ -41,7 +41,9 @@ namespace PelvaZa.FreqMgr
         var count = q.Count;
         while (q.Count > 0)
         {
-          var newRecord = (FreqRecord)q.Dequeue();
+          // The scan thread fills the queue under the same lock (EnqueueFreqRecord).
+          FreqRecord newRecord;
+          lock (q) newRecord = (FreqRecord)q.Dequeue();
           var freq = newRecord.Frequency;
           // This filter is for DataTable.Select, not SQL. The mode is quoted as a string literal,
           // so a mode containing a single quote would break the expression.

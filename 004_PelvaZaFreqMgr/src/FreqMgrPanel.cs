@@ -296,9 +296,10 @@ public sealed partial class FreqMgrPanel : UserControl
             scanGroupPanel.Visible = false;
 
             scanFreqPanel.Visible = false;
-            // The range panel is placed at x = 9 and scanFreqRB is checked so that range scanning
-            // is the default; it stays hidden here like the group panel.
+            // The range and group panels are placed at x = 9 and scanFreqRB is checked so that
+            // range scanning is the default; both stay hidden here.
             scanFreqPanel.Left = 9;
+            scanGroupPanel.Left = 9;
             scanFreqRB.Checked = true;
 
             Refresh();
