@@ -21,6 +21,8 @@ namespace PelvaZa.Tests
                 host.Window.StepSize = 12_500;
                 var lv = Host.Find<ListView>(decisions.Gui, "lv");
                 Host.Pump(milliseconds: 3500);
+                // The list has room for several of its lines in the host's panel column.
+                Assert.True(lv.ClientSize.Height > 5 * lv.Font.Height, $"list height {lv.ClientSize.Height}");
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
                 Assert.True(Host.Pump(() => lv.Items.Cast<ListViewItem>().Any(i => i.SubItems[3].Text == Shared.UnidText)));
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);

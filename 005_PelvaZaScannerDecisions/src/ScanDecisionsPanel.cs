@@ -55,6 +55,9 @@ namespace PelvaZa.ScannerDecisions
         internal ScanDecisionsPanel(ISharpControl control)
         {
             InitializeComponent();
+            // AutoSize keeps the designed height on .NET; Mono's shrinks the panel to its docked
+            // children, which leaves the list no room.
+            MinimumSize = new Size(0, Height);
 
             // The saved size is stored as invariant-culture text, and the default is the control's
             // own font size written the same way.
