@@ -161,10 +161,13 @@ namespace PelvaZa.Tests
                     Assert.Equal(0L, Host.Sql("select count(*) from Data where Id = 1"));
                     Assert.Equal(0L, Host.Sql("select (select count(*) from GroupFreq) + (select count(*) from ScheduleDetails)"));
 
+                    // With Live Track on, a toggle adds no row to the list.
+                    Host.On(browse, () => Host.Find<Button>(browse, "liveTrack").PerformClick());
                     Host.On(browse, () => Select(dgv, 0));
                     Host.On(browse, () => Host.Field<ToolStripMenuItem>(browse, "menuFlagged").PerformClick());
                     Host.On(browse, () => Select(dgv, 1));
                     Host.On(browse, () => Host.Field<ToolStripMenuItem>(browse, "menuLocked").PerformClick());
+                    Assert.Equal(new[] { "Guard", "Calling" }, Column(dgv, "Description"));
                     Assert.Equal(1L, Host.Sql("select Flagged from Data where Description = 'Guard'"));
                     Assert.Equal(1L, Host.Sql("select Locked from Data where Description = 'Calling'"));
                     Host.On(browse, () =>

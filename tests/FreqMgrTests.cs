@@ -72,7 +72,7 @@ namespace PelvaZa.Tests
             }
         }
 
-        private static void SaveInEdit(FreqMgrPanel panel, string description, bool group)
+        private static void SaveInEdit(FreqMgrPanel panel, string description, bool? group = null)
         {
             Host.Find<Button>(panel, "editButton").PerformClick();
             Assert.True(Host.Pump(() => Application.OpenForms.OfType<Edit>().Any(f => f.Visible)));
@@ -80,7 +80,7 @@ namespace PelvaZa.Tests
             Host.On(edit, () =>
             {
                 Host.Find<TextBox>(edit, "Description").Text = description;
-                Host.Find<CheckedListBox>(edit, "groups").SetItemChecked(0, group);
+                if (group != null) Host.Find<CheckedListBox>(edit, "groups").SetItemChecked(0, group.Value);
                 Host.Find<Button>(edit, "saveButton").PerformClick();
             });
             Assert.True(Host.Pump(() => panel.EditForm == null));
@@ -132,6 +132,7 @@ namespace PelvaZa.Tests
             Host.Reset();
             AddStation(145_500_000, "Calling channel");
             var other = Path.Combine(Shared.DatabasePath, "other.db");
+            var first = Shared.DbFileName;
             var plugin = new FreqMgrPlugin();
             using (var host = new Host(plugin))
             {
@@ -149,6 +150,16 @@ namespace PelvaZa.Tests
                 Assert.True(File.Exists(other));
                 host.Window.SetFrequency(145_500_000, false);
                 Assert.Equal("Nobody", panel.CurrFrequencyData.Description);
+
+                // The first record saved into the empty database leaves no description behind.
+                SaveInEdit(panel, "Other");
+                Host.WhenOpen<Preferences>(prefs =>
+                {
+                    prefs.ConfigData.FreqCurrentDatabase = first;
+                    Host.Find<Button>(prefs, "okButton").PerformClick();
+                });
+                Host.Field<ToolStripMenuItem>(panel, "menuPreferences").PerformClick();
+                Assert.Equal("Calling channel", panel.CurrFrequencyData.Description);
                 Assert.Equal("", string.Join("\n", host.Dialogs));
             }
         }

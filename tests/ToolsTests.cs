@@ -23,6 +23,15 @@ namespace PelvaZa.Tests
             Assert.True(Host.Pump(() => !Application.OpenForms.OfType<T>().Any()));
         }
 
+        /// <summary>Types the name into the grid's new row and presses Return, as a user adds one.</summary>
+        private static void AddRow(Form form, DataGridView dgv, string name) => Host.On(form, () =>
+        {
+            dgv.CurrentCell = dgv.Rows[dgv.Rows.Count - 1].Cells["Name"];
+            dgv.BeginEdit(true);
+            dgv.EditingControl.Text = name;
+            Host.Call(dgv, "ProcessEnterKey", Keys.Enter);
+        });
+
         /// <summary>Deletes the named row with the Delete key, as a user does in the grid.</summary>
         private static void DeleteRow(Form form, DataGridView dgv, string name)
         {
@@ -47,11 +56,11 @@ namespace PelvaZa.Tests
             {
                 var panel = (FreqMgrPanel)plugin.Gui;
                 var groupList = Host.Find<ComboBox>(panel, "groupList");
-                InEditor<Groups>(panel, "menuGroups", (form, dgv, table) => Host.On(form, () =>
+                InEditor<Groups>(panel, "menuGroups", (form, dgv, table) =>
                 {
-                    table.Rows.Add(null, "Air");
-                    table.Rows.Add(null, "Ham");
-                }));
+                    AddRow(form, dgv, "Air");
+                    AddRow(form, dgv, "Ham");
+                });
                 Assert.Contains("Air", GroupNames(groupList));
                 Host.Sql("insert into GroupFreq (GroupId, FreqId) select Id, 1 from Groups where Name = 'Air'");
 
@@ -86,11 +95,11 @@ namespace PelvaZa.Tests
                     if (table == "Protocol") InEditor<Protocols>(panel, menu, (f, d, t) => steps(f, d, t));
                     else InEditor<Services>(panel, menu, (f, d, t) => steps(f, d, t));
                 };
-                edit((form, dgv, names) => Host.On(form, () =>
+                edit((form, dgv, names) =>
                 {
-                    names.Rows.Add(null, "ATC");
-                    names.Rows.Add(null, "Voice");
-                }));
+                    AddRow(form, dgv, "ATC");
+                    AddRow(form, dgv, "Voice");
+                });
                 edit((form, dgv, names) =>
                 {
                     Host.On(form, () => names.Select("Name = 'Voice'")[0]["Name"] = "Speech");

@@ -1,4 +1,7 @@
+using System;
+using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace PelvaZa.Common
@@ -65,6 +68,31 @@ namespace PelvaZa.Common
                 SetButtonFocusColors(control.Controls);
             }
         }
+
+        /// <summary>True under Mono, whose WinForms some editors work around.</summary>
+        public static bool IsMono { get; } = Type.GetType("Mono.Runtime") != null;
+
+        /// <summary>
+        /// Mono's grid cannot add a row to a bound table through its own new row: it throws inside
+        /// OnUserAddedRow, and Return makes blank rows. Under Mono the table of names itself keeps
+        /// one blank row at its end, unsorted, for the user to type a new name into.
+        /// </summary>
+        public static void KeepNewNameRow(DataGridView dgv, DataTable table)
+        {
+            if (!IsMono) return;
+            dgv.AllowUserToAddRows = false;
+            (dgv.DataSource as BindingSource)?.RemoveSort();
+            void AddBlankRow()
+            {
+                if (!table.Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted && r["Name"] is DBNull)) table.Rows.Add();
+            }
+            AddBlankRow();
+            dgv.CellValueChanged += (s, e) => dgv.BeginInvoke((Action)AddBlankRow);
+        }
+
+        /// <summary>The rows to save: all of them, less the blank row KeepNewNameRow keeps.</summary>
+        public static DataRow[] NamedRows(DataTable table) =>
+            table.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Deleted || !(r["Name"] is DBNull)).ToArray();
 
         /// <summary>Draws a flat button's border in the text colour, or grey while it is disabled.</summary>
         public static void PaintButton(object sender, PaintEventArgs e)

@@ -348,8 +348,8 @@ namespace PelvaZa.FreqMgr
             }
 
             dgv.ResumeLayout(true);
-            // An empty FreqRecord tells listeners that flags changed, without naming one record.
-            StationEdited?.Invoke(this, new StationEditedEventArgs(new FreqRecord()));
+            // null tells listeners that flags changed, without naming one record.
+            StationEdited?.Invoke(this, new StationEditedEventArgs(null));
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace PelvaZa.FreqMgr
 
             dgv.ResumeLayout(true);
 
-            StationEdited?.Invoke(this, new StationEditedEventArgs(new FreqRecord()));
+            StationEdited?.Invoke(this, new StationEditedEventArgs(null));
         }
 
         /// <summary>

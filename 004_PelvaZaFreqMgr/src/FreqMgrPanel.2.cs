@@ -123,6 +123,8 @@ namespace PelvaZa.FreqMgr
                 case "Frequency":
                     lock (_stationTableLocker)
                         if (!_scanBusyScanning && _stationTable.Rows.Count > 0) ProcessFreqChange();
+                        // No lookup ran, so an imported description must not pick a later one.
+                        else _importedRecord = false;
                     CurrFreq = _controlInterface.Frequency;
                     var templ = new FreqChangeEventArgs {Frequency = CurrFreq, Description = _currDescription};
                     FreqChange?.Invoke(this, templ);

@@ -106,7 +106,7 @@ namespace PelvaZa.FreqMgr
         {
             // Needs Groups_Load to have run. The adapter and the command builder created there
             // write inserts, edits and deletes.
-            _dataAdapter.Update(_dataTable);
+            _dataAdapter.Update(Shared.NamedRows(_dataTable));
 
             // The event fires only after Update returns. If Update throws, listeners are not told.
             if (GroupsUpdated == null)
@@ -258,6 +258,7 @@ namespace PelvaZa.FreqMgr
             {
                 _g.HeaderCell.SortGlyphDirection = SortOrder.Ascending;
             }
+            Shared.KeepNewNameRow(dgv, _dataTable);
 
             // Creating the builder is what lets Update generate insert, update and delete commands
             // from the select. The variable is not read again.

@@ -78,6 +78,7 @@ namespace PelvaZa.FreqMgr
             {
                 dgv.Columns["Name"].HeaderCell.SortGlyphDirection = SortOrder.Ascending;
             }
+            Shared.KeepNewNameRow(dgv, _dataTable);
 
             // The builder attaches itself to the adapter and supplies the insert, update and
             // delete commands that Update relies on.
@@ -103,7 +104,7 @@ namespace PelvaZa.FreqMgr
 
         private void SaveData()
         {
-            _dataAdapter.Update(_dataTable);
+            _dataAdapter.Update(Shared.NamedRows(_dataTable));
         }
 
         internal void CloseProtocols()

@@ -80,6 +80,7 @@ namespace PelvaZa.FreqMgr
             {
                 name.HeaderCell.SortGlyphDirection = SortOrder.Ascending;
             }
+            Shared.KeepNewNameRow(dgv, _dataTable);
 
             // The builder is not stored, yet it stays bound to the adapter and generates the
             // commands Update uses to write inserts, edits and deletions.
@@ -105,7 +106,7 @@ namespace PelvaZa.FreqMgr
 
         private void SaveData()
         {
-            _dataAdapter.Update(_dataTable);
+            _dataAdapter.Update(Shared.NamedRows(_dataTable));
         }
 
         internal void CloseServices()
