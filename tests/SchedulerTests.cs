@@ -36,14 +36,19 @@ namespace PelvaZa.Tests
                 {
                     var dgv = Host.Find<DataGridView>(addEdit, "dgv");
                     Host.Find<TextBox>(addEdit, "scheduleName").Text = "Morning";
-                    var row = dgv.Rows.Add();
-                    dgv.Rows[row].Cells["Frequency"].Value = 2;
-                    foreach (var (column, text) in new[] { ("Date", at.ToShortDateString()), ("Time", at.ToString("HH:mm")) })
+                    // Each row is typed into the grid's new row, cell by cell; its frequency is picked
+                    // from the cell's list.
+                    foreach (var (when, station) in new[] { (at, "121,500,000  Guard"), (at.AddMinutes(1), "145,500,000  Calling") })
                     {
-                        dgv.CurrentCell = dgv.Rows[row].Cells[column];
-                        dgv.BeginEdit(true);
-                        dgv.EditingControl.Text = text;
-                        dgv.EndEdit();
+                        var row = dgv.Rows.Count - 1;
+                        foreach (var (column, text) in new[] { ("Date", when.ToShortDateString()), ("Time", when.ToString("HH:mm")), ("Frequency", station) })
+                        {
+                            dgv.CurrentCell = dgv.Rows[row].Cells[column];
+                            dgv.BeginEdit(true);
+                            if (dgv.EditingControl is ComboBox list) list.SelectedIndex = list.FindStringExact(text);
+                            else dgv.EditingControl.Text = text;
+                            dgv.EndEdit();
+                        }
                     }
                     Host.Find<Button>(addEdit, "buttonSave").PerformClick();
                 });
@@ -52,6 +57,17 @@ namespace PelvaZa.Tests
                     Host.Find<Button>(manage, "newButton").PerformClick();
                     var list = Host.Find<ListBox>(manage, "schedules");
                     list.SelectedIndex = list.FindStringExact("Morning");
+                    // Opened again, the rows show their stations, and Save stores them unchanged.
+                    Host.WhenOpen<AddEdit>(addEdit =>
+                    {
+                        var dgv = Host.Find<DataGridView>(addEdit, "dgv");
+                        Assert.Equal("145,500,000  Calling", dgv.Rows[1].Cells["Frequency"].FormattedValue);
+                        // A click on Save takes the focus from the grid, which ends its edit.
+                        var save = Host.Find<Button>(addEdit, "buttonSave");
+                        save.Focus();
+                        save.PerformClick();
+                    });
+                    Host.Find<Button>(manage, "editButton").PerformClick();
                     Host.Find<TextBox>(manage, "nameBox").Text = "Early";
                     Host.Find<Button>(manage, "renameButton").PerformClick();
                     Host.Sql("insert into Schedules (Name) values ('Spare')");
@@ -65,7 +81,7 @@ namespace PelvaZa.Tests
                 Host.Find<Button>(scheduler.Gui, "buttonMaintain").PerformClick();
 
                 Assert.Equal(new[] { "Early" }, Host.Names("select Name from Schedules"));
-                Assert.Equal(new[] { $"{at:yyyy-MM-dd HH:mm:00} 2" }, Host.Names("select StartDateTime || ' ' || FreqId from ScheduleDetails"));
+                Assert.Equal(new[] { $"{at:yyyy-MM-dd HH:mm:00} 2", $"{at.AddMinutes(1):yyyy-MM-dd HH:mm:00} 3" }, Host.Names("select StartDateTime || ' ' || FreqId from ScheduleDetails order by Id"));
                 Assert.Equal("'Early'", Host.Find<Label>(scheduler.Gui, "labelSelectedSched").Text);
                 Assert.True(Host.Find<Button>(scheduler.Gui, "buttonRun").Enabled);
                 Assert.Equal(new[] { "Warning" }, host.Dialogs.Select(d => d.Split(':')[0].Split(' ').Last()));

@@ -103,6 +103,8 @@ namespace PelvaZa.DataTools
             {
                 Failed(ex.Message);
             }
+            // An importer can end without Complete or Error; Import is given back all the same.
+            importButton.Enabled = true;
         }
 
         /// <summary>Runs the source's importer; its events end the import.</summary>

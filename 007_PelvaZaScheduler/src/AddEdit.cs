@@ -4,6 +4,7 @@ namespace PelvaZa.Scheduler
     using System.Data;
     using System.Data.SQLite;
     using System.Globalization;
+    using System.Linq;
     using System.Windows.Forms;
 
     using PelvaZa.Common;
@@ -47,6 +48,10 @@ namespace PelvaZa.Scheduler
             Shared.ChangeControlColors(this, Controls);
             Shared.SetButtonFocusColors(Controls);
             
+            // Mono makes the form's BindingContext at its first use, by the frequency list, and
+            // then moves the grid's current cell to the first one; it is made here, before the grid
+            // has columns.
+            _ = BindingContext;
             dgv.Columns.Clear();
             var date = new CalendarColumn{
                 Name = "Date",
@@ -123,6 +128,24 @@ namespace PelvaZa.Scheduler
                 SortMode = DataGridViewColumnSortMode.Automatic
             };
             dgv.Columns.Add(stations);
+            // Mono's combo cell neither shows the text of the Id it holds nor commits the Id of the
+            // text picked, and its list shows no text until a pick. These keep the Id in the cell
+            // and its text on the screen; on .NET the cell already does the same.
+            dgv.CellFormatting += (s, e) =>
+            {
+                if (e.ColumnIndex != 2 || !(e.Value is int id)) return;
+                e.Value = fmStations.Rows.Cast<DataRow>().Where(r => (int)r["Id"] == id).Select(r => r["FreqData"]).FirstOrDefault();
+                e.FormattingApplied = true;
+            };
+            dgv.CellValueChanged += (s, e) =>
+            {
+                if (e.ColumnIndex != 2 || !(dgv[2, e.RowIndex].Value is string text)) return;
+                dgv[2, e.RowIndex].Value = fmStations.Rows.Cast<DataRow>().Where(r => (string)r["FreqData"] == text).Select(r => r["Id"]).FirstOrDefault();
+            };
+            dgv.EditingControlShowing += (s, e) =>
+            {
+                if (e.Control is ComboBox list) list.SelectedIndex = list.FindStringExact(dgv.CurrentCell.FormattedValue as string);
+            };
 
             // An id of 0 means a new schedule with nothing to load. AddEdit_Shown uses the same
             // test to choose the focus.
@@ -164,6 +187,9 @@ namespace PelvaZa.Scheduler
                         dgv.Rows[i].Cells[1].Value = tm;
                         dgv.Rows[i].Cells[2].Value = Convert.ToInt32(dataRow.ItemArray[1]);
                     }
+                    // The grid starts editing the first cell as the first row is added, before its
+                    // values are set; the edit is given the value the cell now holds.
+                    dgv.RefreshEdit();
                 }
                 catch (Exception ex)
                 {
