@@ -75,13 +75,15 @@ namespace PelvaZa.Common
         /// <summary>
         /// Mono's grid cannot add a row to a bound table through its own new row: it throws inside
         /// OnUserAddedRow, and Return makes blank rows. Under Mono the table of names itself keeps
-        /// one blank row at its end, unsorted, for the user to type a new name into.
+        /// one blank row at its end, unsorted (a sorted one edits other rows than those typed in),
+        /// for the user to type a new name into.
         /// </summary>
         public static void KeepNewNameRow(DataGridView dgv, DataTable table)
         {
             if (!IsMono) return;
             dgv.AllowUserToAddRows = false;
             (dgv.DataSource as BindingSource)?.RemoveSort();
+            dgv.Columns["Name"].SortMode = DataGridViewColumnSortMode.NotSortable;
             void AddBlankRow()
             {
                 if (!table.Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted && r["Name"] is DBNull)) table.Rows.Add();
