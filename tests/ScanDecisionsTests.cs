@@ -25,6 +25,8 @@ namespace PelvaZa.Tests
                 Assert.True(lv.ClientSize.Height > 5 * lv.Font.Height, $"list height {lv.ClientSize.Height}");
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
                 Assert.True(Host.Pump(() => lv.Items.Cast<ListViewItem>().Any(i => i.SubItems[3].Text == Shared.UnidText)));
+                // While all the lines fit, the list shows them from its first.
+                Assert.True(lv.Items.Count < 5 && lv.TopItem == lv.Items[0], $"{lv.Items.Count} lines, the first shown {lv.TopItem?.Index}");
                 ScannerTests.Scan((FreqMgrPanel)freqMgr.Gui);
                 Host.Pump();
                 var rows = lv.Items.Cast<ListViewItem>().ToList();

@@ -37,17 +37,19 @@ namespace PelvaZa.Tests
                     var dgv = Host.Find<DataGridView>(addEdit, "dgv");
                     Host.Find<TextBox>(addEdit, "scheduleName").Text = "Morning";
                     // Each row is typed into the grid's new row, cell by cell; its frequency is picked
-                    // from the cell's list.
+                    // from the cell's list, first in the first row and last in the second.
                     foreach (var (when, station) in new[] { (at, "121,500,000  Guard"), (at.AddMinutes(1), "145,500,000  Calling") })
                     {
                         var row = dgv.Rows.Count - 1;
-                        foreach (var (column, text) in new[] { ("Date", when.ToShortDateString()), ("Time", when.ToString("HH:mm")), ("Frequency", station) })
+                        var cells = new[] { ("Date", when.ToShortDateString()), ("Time", when.ToString("HH:mm")), ("Frequency", station) };
+                        foreach (var (column, text) in when == at ? Enumerable.Reverse(cells) : cells)
                         {
                             dgv.CurrentCell = dgv.Rows[row].Cells[column];
                             dgv.BeginEdit(true);
                             if (dgv.EditingControl is ComboBox list) list.SelectedIndex = list.FindStringExact(text);
                             else dgv.EditingControl.Text = text;
                             dgv.EndEdit();
+                            Application.DoEvents(); // the pause a user makes between two cells
                         }
                     }
                     Host.Find<Button>(addEdit, "buttonSave").PerformClick();

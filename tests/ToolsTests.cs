@@ -60,6 +60,14 @@ namespace PelvaZa.Tests
                 {
                     AddRow(form, dgv, "Air");
                     AddRow(form, dgv, "Ham");
+                    // An edit of the blank last row that types nothing, ended as Close takes the
+                    // focus, adds no name.
+                    Host.On(form, () =>
+                    {
+                        dgv.CurrentCell = dgv.Rows[dgv.Rows.Count - 1].Cells["Name"];
+                        dgv.BeginEdit(true);
+                        Host.Find<Button>(form, "closeButton").Focus();
+                    });
                 });
                 Assert.Contains("Air", GroupNames(groupList));
                 Host.Sql("insert into GroupFreq (GroupId, FreqId) select Id, 1 from Groups where Name = 'Air'");

@@ -54,10 +54,9 @@ namespace PelvaZa.Common
                 _newRecord = false;
                 lvi.ForeColor = Shared.FmsForeColor;
                 lv.Items.Add(lvi);
-                // Setting TopItem to the last row keeps the newest decision in view after each
-                // add.
-                lv.TopItem = lv.Items.Cast<ListViewItem>().LastOrDefault();
                 lv.ResumeLayout();
+                // The newest decision is scrolled into view; the earlier ones stay while they fit.
+                lvi.EnsureVisible();
                 lv.Invalidate();
             }
             catch (Exception)

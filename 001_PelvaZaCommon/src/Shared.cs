@@ -86,7 +86,7 @@ namespace PelvaZa.Common
             dgv.Columns["Name"].SortMode = DataGridViewColumnSortMode.NotSortable;
             void AddBlankRow()
             {
-                if (!table.Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted && r["Name"] is DBNull)) table.Rows.Add();
+                if (!table.Rows.Cast<DataRow>().Any(r => r.RowState != DataRowState.Deleted && IsBlank(r))) table.Rows.Add();
             }
             AddBlankRow();
             dgv.CellValueChanged += (s, e) => dgv.BeginInvoke((Action)AddBlankRow);
@@ -94,7 +94,10 @@ namespace PelvaZa.Common
 
         /// <summary>The rows to save: all of them, less the blank row KeepNewNameRow keeps.</summary>
         public static DataRow[] NamedRows(DataTable table) =>
-            table.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Deleted || !(r["Name"] is DBNull)).ToArray();
+            table.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Deleted || !IsBlank(r)).ToArray();
+
+        /// <summary>A row without a name; an edit of it that Mono ends without typing leaves "".</summary>
+        private static bool IsBlank(DataRow row) => string.IsNullOrEmpty(row["Name"] as string);
 
         /// <summary>Draws a flat button's border in the text colour, or grey while it is disabled.</summary>
         public static void PaintButton(object sender, PaintEventArgs e)

@@ -137,10 +137,18 @@ namespace PelvaZa.Scheduler
                 e.Value = fmStations.Rows.Cast<DataRow>().Where(r => (int)r["Id"] == id).Select(r => r["FreqData"]).FirstOrDefault();
                 e.FormattingApplied = true;
             };
+            void StationToId(int row)
+            {
+                if (!(dgv[2, row].Value is string text)) return;
+                dgv[2, row].Value = fmStations.Rows.Cast<DataRow>().Where(r => (string)r["FreqData"] == text).Select(r => r["Id"]).FirstOrDefault();
+            }
             dgv.CellValueChanged += (s, e) =>
             {
-                if (e.ColumnIndex != 2 || !(dgv[2, e.RowIndex].Value is string text)) return;
-                dgv[2, e.RowIndex].Value = fmStations.Rows.Cast<DataRow>().Where(r => (string)r["FreqData"] == text).Select(r => r["Id"]).FirstOrDefault();
+                if (e.ColumnIndex != 2) return;
+                // Mono reads the cells of the grid's new row as empty until the edit that adds the
+                // row has ended, so a pick there is turned into its Id afterwards.
+                if (e.RowIndex == dgv.NewRowIndex) dgv.BeginInvoke((Action)(() => StationToId(e.RowIndex)));
+                else StationToId(e.RowIndex);
             };
             dgv.EditingControlShowing += (s, e) =>
             {
