@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using PelvaZa.Common;
@@ -16,6 +17,7 @@ namespace PelvaZa.Tests
             Host.Reset("ScanLowerFreq", "145000000", "ScanUpperFreq", "146000000", "ScanMinimumDb", "-50", "ScanSnapToStepSize", "True");
             var freqMgr = new FreqMgrPlugin();
             var decisions = new ScanDecisionsPlugin();
+            float size;
             using (var host = new Host(freqMgr, decisions))
             {
                 host.Window.StepSize = 12_500;
@@ -42,7 +44,7 @@ namespace PelvaZa.Tests
                 Assert.Equal(new string('—', 80), copied[first - 1]);
                 Assert.Equal("145,500,000 -30dBFS tuned", copied[first].Trim());
 
-                var size = lv.Font.Size;
+                size = lv.Font.Size;
                 Host.Find<Button>(decisions.Gui, "fontLarger").PerformClick();
                 Host.Find<Button>(decisions.Gui, "fontLarger").PerformClick();
                 Host.Find<Button>(decisions.Gui, "fontSmaller").PerformClick();
@@ -53,11 +55,24 @@ namespace PelvaZa.Tests
                 Assert.Equal("", string.Join("\n", host.Dialogs));
             }
 
-            var again = new ScanDecisionsPlugin();
-            using (new Host(again))
+            Assert.Equal((decimal)size + 1, FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0));
+            // A saved size with a fraction, as from a default of 8.25, is read back alike where the
+            // culture writes a decimal comma.
+            FmsConfig.SaveSetting("ScanDecisionsFontSize", 9.25m);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                Assert.Equal(FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0), (decimal)Host.Find<ListView>(again.Gui, "lv").Font.Size);
-                Assert.NotEqual(0, FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0));
+                var again = new ScanDecisionsPlugin();
+                using (new Host(again))
+                {
+                    Assert.Equal(9.25f, Host.Find<ListView>(again.Gui, "lv").Font.Size);
+                    Assert.Equal(9.25m, FmsConfig.GetDecimalSetting("ScanDecisionsFontSize", 0));
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
     }

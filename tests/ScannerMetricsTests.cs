@@ -70,7 +70,8 @@ namespace PelvaZa.Tests
             foreach (var (freq, start, seconds) in new[]
                      {
                          ("145,500,000", "2026-12-14T10:01:00", 5), ("145,500,000", "2026-12-14T10:20:00", 5),
-                         ("145,500,000", "2026-12-14T11:05:00", 5), ("118,100,000", "2026-12-14T10:30:00", 60)
+                         ("145,500,000", "2026-12-14T10:55:00", 5), ("145,500,000", "2026-12-14T11:05:00", 5),
+                         ("118,100,000", "2026-12-14T10:30:00", 60)
                      })
             {
                 MetricsSql($"insert into Data (Frequency, Start, End, Seconds) values ('{freq}', '{start}', '{start}', {seconds})");
@@ -96,9 +97,9 @@ namespace PelvaZa.Tests
             using (var host = new Host(new FreqMgrPlugin(), metrics))
             {
                 var byCount = Report(metrics, 0);
-                Assert.Equal(new[] { "145,500,000 3", "118,100,000 1" }, byCount.Rows.Cast<DataRow>().Select(r => $"{r[0]} {r[1]}"));
+                Assert.Equal(new[] { "145,500,000 4", "118,100,000 1" }, byCount.Rows.Cast<DataRow>().Select(r => $"{r[0]} {r[1]}"));
                 var byDuration = Report(metrics, 1);
-                Assert.Equal(new[] { "118,100,000 60", "145,500,000 15" }, byDuration.Rows.Cast<DataRow>().Select(r => $"{r[0]} {r[1]}"));
+                Assert.Equal(new[] { "118,100,000 60", "145,500,000 20" }, byDuration.Rows.Cast<DataRow>().Select(r => $"{r[0]} {r[1]}"));
 
                 Host.Field<ComboBox>(metrics.Gui, "reportDropDown").SelectedIndex = 2;
                 Host.Find<Button>(metrics.Gui, "reportButton").PerformClick();
@@ -111,13 +112,32 @@ namespace PelvaZa.Tests
                 Host.Find<NumericUpDown>(times, "resolution").Value = 30;
                 Host.Find<Button>(times, "buttonRun").PerformClick();
                 var points = Host.Find<Chart>(times, "chart1").Series[0].Points;
-                Assert.Equal(new[] { "10:01 2", "11:05 1" }, points.Select(p => $"{p.AxisLabel} {p.YValues[0]}"));
+                Assert.Equal(new[] { "10:01 2", "10:55 1", "11:05 1" }, points.Select(p => $"{p.AxisLabel} {p.YValues[0]}"));
+                // Five-minute buckets late in one hour stay apart from those early in the next.
+                Host.Find<NumericUpDown>(times, "resolution").Value = 5;
+                Host.Find<Button>(times, "buttonRun").PerformClick();
+                points = Host.Find<Chart>(times, "chart1").Series[0].Points;
+                Assert.Equal(new[] { "10:01 1", "10:20 1", "10:55 1", "11:05 1" }, points.Select(p => $"{p.AxisLabel} {p.YValues[0]}"));
 
                 Clipboard.Clear();
                 Host.Find<Button>(times, "copyToClipboard").PerformClick();
                 Assert.True(Clipboard.ContainsImage());
                 times.Close();
                 Assert.Equal("", string.Join("\n", host.Dialogs));
+            }
+        }
+
+        [Fact]
+        public void ADamagedDatabaseIsMadeAnewWhenTheUserAgrees()
+        {
+            Reset();
+            MetricsCommon.GetDatabaseConfig();
+            MetricsSql("create table Other (Id INTEGER)");
+            using (var host = new Host(new ScannerMetricsPlugin()))
+            {
+                Assert.Equal(0L, MetricsSql("select count(*) from Data"));
+                // The question is the only message: no error follows the user's Yes.
+                Assert.Contains("damaged", Assert.Single(host.Dialogs));
             }
         }
 

@@ -68,7 +68,7 @@ namespace PelvaZa.Common
             try
             {
                 decimal retVal;
-                return decimal.TryParse(_appSettings[key].Value, out retVal) ? retVal : deflt;
+                return decimal.TryParse(_appSettings[key].Value, NumberStyles.Number, CultureInfo.InvariantCulture, out retVal) ? retVal : deflt;
             }
             catch
             {
@@ -81,7 +81,7 @@ namespace PelvaZa.Common
             try
             {
                 Double retVal;
-                return Double.TryParse(_appSettings[key].Value, out retVal) ? retVal : deflt;
+                return Double.TryParse(_appSettings[key].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out retVal) ? retVal : deflt;
             }
             catch
             {
@@ -144,8 +144,8 @@ namespace PelvaZa.Common
             // Reopens the file before writing so the save starts from the file's current contents
             // rather than the copy loaded at startup.
             BuildConfigObjects();
-            // Invariant culture keeps decimals written with a dot, but the getters parse with the
-            // current culture.
+            // Invariant culture keeps decimals written with a dot, and the decimal and double
+            // getters read them back the same way.
             String strValue = Convert.ToString(value, CultureInfo.InvariantCulture);
 
             // Remove then Add replaces any existing value; removing a missing key does not throw.

@@ -149,7 +149,10 @@ namespace PelvaZa.Common
         public static void ScanDecFontSize(ref ListView lv, float newSize)
         {
             var newFont = new Font(lv.Font.FontFamily, newSize);
+            // The list's earlier font was made for it by ScanDecInitialize or an earlier resize.
+            Font oldFont = lv.Font;
             lv.Font = newFont;
+            oldFont.Dispose();
             Graphics g = lv.CreateGraphics();
             lv.Columns[0].Width = (int)g.MeasureString("8", newFont).Width;
             // After a resize the frequency column is measured with one more digit than at startup,

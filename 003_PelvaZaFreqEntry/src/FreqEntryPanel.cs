@@ -159,11 +159,22 @@ namespace PelvaZa.FreqEntry
             // Centre is set before the tuned frequency.
             TuningStyle style = _controlInterface.TuningStyle;
             _controlInterface.TuningStyle = TuningStyle.Free;
-            // Convert.ToInt64 rounds fractions to nearest, ties to even (100.5 becomes 100), and
-            // throws OverflowException outside the long range.
-            _controlInterface.CenterFrequency = Convert.ToInt64(centerFreqNumericUpDown.Value);
-            _controlInterface.SetFrequency(Convert.ToInt64(frequencyNumericUpDown.Value), false);
-            _controlInterface.TuningStyle = style;
+            try
+            {
+                // Convert.ToInt64 rounds fractions to nearest, ties to even (100.5 becomes 100),
+                // and throws OverflowException outside the long range, which is reported.
+                _controlInterface.CenterFrequency = Convert.ToInt64(centerFreqNumericUpDown.Value);
+                _controlInterface.SetFrequency(Convert.ToInt64(frequencyNumericUpDown.Value), false);
+            }
+            catch (OverflowException ex)
+            {
+                MessageBox.Show("An error occurred.  The error was: \n\r" + ex.Message,
+                    PluginDisplayName + " Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            finally
+            {
+                _controlInterface.TuningStyle = style;
+            }
             // Moves focus off the boxes, so re-entering a box fires Enter and selects its text
             // again.
             label1.Focus();

@@ -62,7 +62,7 @@ namespace PelvaZa.ScannerDecisions
             // The saved size is stored as invariant-culture text, and the default is the control's
             // own font size written the same way.
             float lvFontSize = float.Parse(FmsConfig.GetStringSetting("ScanDecisionsFontSize",
-                    Font.Size.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                    Font.Size.ToString(System.Globalization.CultureInfo.InvariantCulture)), System.Globalization.CultureInfo.InvariantCulture);
             _lvFont = new Font(Font.FontFamily, lvFontSize);
 
             Shared.ScanDecInitialize(ref lv, _lvFont);
@@ -229,8 +229,10 @@ namespace PelvaZa.ScannerDecisions
             float lvSize = _lvFont.Size - 1;
             // Sizes below 1 point are refused, so the smallest font is 1 point.
             if (lvSize < 1) { return; }
+            Font oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, lvSize);
             Shared.ScanDecFontSize(ref lv, lvSize);
+            oldFont.Dispose();
             FmsConfig.SaveSetting("ScanDecisionsFontSize", lvSize);
         }
 
@@ -239,8 +241,10 @@ namespace PelvaZa.ScannerDecisions
         {
             // There is no upper limit on the font size.
             float lvSize = _lvFont.Size + 1;
+            Font oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, lvSize);
             Shared.ScanDecFontSize(ref lv, lvSize);
+            oldFont.Dispose();
             FmsConfig.SaveSetting("ScanDecisionsFontSize", lvSize);
         }
 

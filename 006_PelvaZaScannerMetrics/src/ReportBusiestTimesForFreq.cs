@@ -65,7 +65,7 @@ namespace PelvaZa.ScannerMetrics {
 						"and TrimEnd <= @endRange " +
 						"order by TrimStart; " +
 						"select TrimStart, Time, count(Time) Nbr " +
-						"from FreqTimes group by strftime('%Y%m%d%H0', TrimStart) + " +
+						"from FreqTimes group by strftime('%Y%m%d%H00', TrimStart) + " +
 						"strftime('%M', TrimStart)/@resolution", Common.ReadOnlyConn);
 				Common.ReadOnlyCmd.Parameters.AddWithValue("@frequency", frequency.Text);
 				// The range strings match the strftime '%Y-%m-%dT%H:%M' format, so text comparison

@@ -24,7 +24,7 @@ namespace PelvaZa.ScannerMetrics
         /// Filled by Fm_FrequencyActivity and handed as-is to the worker, which dequeues from this
         /// same instance.
         /// </summary>
-        private readonly Queue _activities = new Queue();
+        private readonly Queue _activities = Queue.Synchronized(new Queue());
         private readonly BackgroundWorker _queueMgr = new BackgroundWorker();
         /// <summary>
         /// One-shot timer. It is restarted only from QueueMgrRunWorkerCompleted, so the queue is
@@ -381,6 +381,9 @@ namespace PelvaZa.ScannerMetrics
                     {
                         recordButton.BackColor = Shared.ThemeGrayColor;
                     }
+                    // Elapsed, and so the worker's progress and completion, run on the panel's
+                    // thread.
+                    _queueTimer.SynchronizingObject = this;
                     _queueTimer.Elapsed -= QueueTimerElapsed;
                     _queueTimer.Elapsed += QueueTimerElapsed;
                     _queueMgr.WorkerReportsProgress = true;

@@ -36,7 +36,7 @@ namespace PelvaZa.ScannerMetrics
         /// A non-generic Queue of FrequencyActivityRecord, filled by Fm_FrequencyActivity and
         /// emptied by QueueMgrDoWork.
         /// </summary>
-        private readonly Queue _activities = new();
+        private readonly Queue _activities = Queue.Synchronized(new Queue());
 
         private readonly BackgroundWorker _queueMgr = new();
 
@@ -551,10 +551,9 @@ namespace PelvaZa.ScannerMetrics
                             return;
                         }
 
-                        // The file and its directory are both removed so that the table is created
-                        // from scratch.
+                        // The file is removed so that the table is created from scratch; its
+                        // directory holds the settings and the other databases, and stays.
                         File.Delete(filePath);
-                        Directory.Delete(Common.DbPath);
                     }
 
                     Common.Conn ??= Common.GetSqlConnection();
@@ -576,7 +575,6 @@ namespace PelvaZa.ScannerMetrics
                         if (File.Exists(filePath))
                         {
                             File.Delete(filePath);
-                            Directory.Delete(Common.DbPath);
                         }
 
                         throw;
