@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -61,6 +62,7 @@ namespace PelvaZa.Tests
         [Theory]
         [InlineData(0, "aoki.zip", "AOKI", "5955000 Radio Sample International AM Sampleton HOL 52N 04E 250")]
         [InlineData(1, "eibi.csv", "EIBI", "5955000 Radio Sample International AM  HOL   0")]
+        [InlineData(1, "nolength/eibi.csv", "EIBI", "5955000 Radio Sample International AM  HOL   0")]
         [InlineData(2, "sl.zip", "FMLIST", "87600000 Sample FM 1 WFM Sampleton  North HOL 52.00 4.00 500")]
         [InlineData(3, "classaxe.html", "CLASSAXE", "1500000 SAMPLE LSB Sampleton NH   USA GSQ= FN42  25")]
         public void AListIsImportedIntoTheDatabaseWithAndWithoutMyDefaults(int source, string file, string name, string first)
@@ -83,10 +85,43 @@ namespace PelvaZa.Tests
         }
 
         [Theory]
+        [InlineData(1, "eibi.csv")]
+        [InlineData(2, "sl.zip")]
+        [InlineData(3, "classaxe.html")]
+        public void AListIsReadAlikeWhereTheCultureWritesADecimalComma(int source, string file)
+        {
+            string[] Imported()
+            {
+                Host.Reset();
+                var plugin = new DataToolsPlugin();
+                using (var host = new Host(plugin))
+                {
+                    Import(host, plugin, source, _server.Address + file, false);
+                    Assert.Equal("", string.Join("\n", host.Dialogs));
+                    return Host.Names("select Frequency || ' ' || ifnull(Power, '') from Data order by Id");
+                }
+            }
+
+            var expected = Imported();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(expected, Imported());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
+        }
+
+        [Theory]
         [InlineData(0, "missing.zip")]
         [InlineData(1, "missing.csv")]
         [InlineData(2, "empty.csv")]
         [InlineData(3, "empty.csv")]
+        [InlineData(3, "headeronly.html")]
         public void AWrongAddressOrAnEmptyFileEndsInTheErrorMessage(int source, string file)
         {
             Host.Reset();

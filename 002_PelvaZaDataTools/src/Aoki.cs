@@ -63,13 +63,12 @@ namespace PelvaZa.DataTools
                 {
                     // ResponseHeadersRead returns once the headers arrive, so the body can be
                     // streamed to disk in chunks and progress reported while reading.
-                    using (HttpResponseMessage response = client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).Result)
+                    using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
                     {
                         response.EnsureSuccessStatusCode();
-                        // ContentLength.Value throws when the response has no Content-Length
-                        // header. That exception lands in the catch below and is reported as a
-                        // download error.
-                        decimal fileLength = (decimal)response.Content.Headers.ContentLength.Value;
+                        // A response with no Content-Length header, such as a chunked one, has no
+                        // length and reports no progress while it is read.
+                        decimal? fileLength = response.Content.Headers.ContentLength;
                         if (fileLength == 0M)
                         {
                             throw new Exception("The downloaded file is empty.  Check the URL for correctness or try again later.");
@@ -101,9 +100,9 @@ namespace PelvaZa.DataTools
                                         // Progress is raised every 20 reads rather than every
                                         // chunk. The percentage truncates, e.g. 409,600 of
                                         // 1,000,000 bytes gives 40.96, reported as 40.
-                                        if (totalReads % 20 == 0)
+                                        if (totalReads % 20 == 0 && fileLength > 0)
                                         {
-                                            prog.ProgressPercentage = (int)((totalRead / fileLength) * 100);
+                                            prog.ProgressPercentage = (int)((totalRead / fileLength.Value) * 100);
                                             ProgressChanged(this, prog);
                                         }
                                     }
@@ -194,7 +193,7 @@ namespace PelvaZa.DataTools
                         // headers and separators, are skipped.
                         if (!string.IsNullOrEmpty(str.Freq.Trim()))
                         {
-                            bool result = decimal.TryParse(str.Freq, out decimal tempDec);
+                            bool result = decimal.TryParse(str.Freq, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decimal tempDec);
                             if (result)
                             {
                                 FreqRecord rec = new FreqRecord();
@@ -354,9 +353,10 @@ namespace PelvaZa.DataTools
 
             try
             {
-                // The extracted folder is removed whatever the parse outcome. A failed delete is
-                // ignored.
+                // The extracted folder and the archive's folder are removed whatever the parse
+                // outcome. A failed delete is ignored.
                 Directory.Delete(_zipUnzipFolder, true);
+                Directory.Delete(_zipFileFolder, true);
             }
             catch (Exception)
             {

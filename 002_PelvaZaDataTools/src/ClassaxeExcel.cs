@@ -2,6 +2,7 @@ using PelvaZa.Common;
 using HtmlAgilityPack;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -104,7 +105,7 @@ namespace PelvaZa.DataTools
                     }
                     // Rows whose first cell is not a decimal are skipped and do not count towards
                     // progress.
-                    bool result = decimal.TryParse(row[0], out decimal frequency);
+                    bool result = decimal.TryParse(row[0], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal frequency);
                     if (result)
                     {
                         // The fraction survives here, unlike the cast-first order in the other
@@ -218,12 +219,12 @@ namespace PelvaZa.DataTools
                             freqRecord.City += " " + row[8].Trim() + "  ";
                         }
 
-                        if (row[9] != string.Empty)
+                        if (row[9] != string.Empty && row[9] != "&nbsp;")
                         {
                             freqRecord.Country = row[9];
                         }
                         // Convert.ToInt32 rounds halves to even, e.g. 2.5 gives 2 and 3.5 gives 4.
-                        result = decimal.TryParse(row[11], out decimal tempDec);
+                        result = decimal.TryParse(row[11], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal tempDec);
                         if (result)
                         {
                             freqRecord.Power = Convert.ToInt32(tempDec);
@@ -263,17 +264,21 @@ namespace PelvaZa.DataTools
                 var complete = new CompleteEventArgs { Data = theDatList };
                 DownloadComplete?.Invoke(this, complete);
             }
+            // Each failure goes on to GetData, which raises it as Error.
             catch (FileFormatException)
             {
                 Cursor.Current = Cursors.Default;
+                throw;
             }
             catch (FormatException)
             {
                 Cursor.Current = Cursors.Default;
+                throw;
             }
             catch (Exception)
             {
                 Cursor.Current = Cursors.Default;
+                throw;
             }
         }
 

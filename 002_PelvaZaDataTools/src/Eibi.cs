@@ -46,15 +46,14 @@ namespace PelvaZa.DataTools
                 var progress = new ProgressEventArgs();
                 using (var client = new HttpClient())
                 {
-                    // Waits synchronously for the headers only, so the body can be streamed in
-                    // chunks below.
-                    using (var response = client
-                        .GetAsync(url, HttpCompletionOption.ResponseHeadersRead).Result)
+                    // Waits for the headers only, so the body can be streamed in chunks below.
+                    using (var response = await client
+                        .GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
                     {
                         response.EnsureSuccessStatusCode();
-                        // Value throws InvalidOperationException when the server sends no
-                        // Content-Length, and the catch below wraps it.
-                        var totalBytes = response.Content.Headers.ContentLength.Value;
+                        // A response with no Content-Length, such as a chunked one, has no
+                        // length and reports no progress while it is read.
+                        var totalBytes = response.Content.Headers.ContentLength;
                         if (totalBytes == 0)
                         {
                             throw new Exception("The downloaded file is empty.  Check the URL for correctness or try again later.");
@@ -87,12 +86,12 @@ namespace PelvaZa.DataTools
 
                                         // Reports progress every 20 reads, which is at most once
                                         // per 20 × 8192 = 163,840 bytes.
-                                        if (totalReads % 20 == 0)
+                                        if (totalReads % 20 == 0 && totalBytes > 0)
                                         {
                                             // totalRead is decimal, so the division keeps its
                                             // fraction instead of truncating to 0. For example,
                                             // 409,600 of 1,638,400 bytes gives 25.
-                                            progress.ProgressPercentage = (int)(totalRead/totalBytes*100);
+                                            progress.ProgressPercentage = (int)(totalRead/totalBytes.Value*100);
                                             ProgressChanged(this, progress);
                                         }
                                     }
@@ -109,8 +108,9 @@ namespace PelvaZa.DataTools
             }
             catch (Exception ex)
             {
-                // Only the inner message text is kept, so HTTP status, missing-length and write
-                // failures all arrive as this one message.
+                // Only the inner message text is kept, so HTTP status, write and parse failures
+                // all arrive as this one message. The temp file is not needed any more.
+                if (File.Exists(_filePath)) File.Delete(_filePath);
                 throw new Exception("An error occurred while attempting to download the data.  The error is:\n\r" + ex.Message);
 
             }
@@ -134,10 +134,10 @@ namespace PelvaZa.DataTools
                     // needs at least eight fields, or the cols lookups below throw.
                     var line = sr.ReadLine() + new string(' ', 60);
                     var cols = line.Split(';');
-                    // Only digits and a decimal point are accepted, using the machine's culture.
-                    // Header lines, and lines with leading spaces or a sign, are skipped.
+                    // Only digits and a decimal point are accepted, whatever the machine's
+                    // culture. Header lines, and lines with leading spaces or a sign, are skipped.
                     if (decimal.TryParse(cols[0],
-                            NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out var fd))
+                            NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var fd))
                     {
                         var r = new FreqRecord();
                         // User defaults go in first, so each fallback below fills only fields the

@@ -23,7 +23,8 @@ namespace PelvaZa.DataTools
         internal event EventHandler<TimeoutEventArgs> Timeout;
 
         // ReSharper disable once InconsistentNaming
-        private readonly HttpClient _httpClient = new HttpClient();
+        // The request asks for gzip or deflate, so the handler unpacks what the server compresses.
+        private readonly HttpClient _httpClient = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate });
 
         private const string FmFile = "sl.zip";
         private string _zipUnzipFolder;
@@ -79,13 +80,13 @@ namespace PelvaZa.DataTools
                 // fails and is reported through Error.
                 using (_httpClient)
                 {
-                    using (var response = _httpClient
-                        .GetAsync(url, HttpCompletionOption.ResponseHeadersRead).Result)
+                    using (var response = await _httpClient
+                        .GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
                     {
                         response.EnsureSuccessStatusCode();
-                        // Value throws when the server sends no Content-Length, and the outer
-                        // catch reports it.
-                        var totalBytes = response.Content.Headers.ContentLength.Value;
+                        // A response with no Content-Length, such as a chunked or compressed
+                        // one, has no length and reports no progress while it is read.
+                        var totalBytes = response.Content.Headers.ContentLength;
                         if (totalBytes == 0)
                         {
                             throw new Exception("The downloaded file is empty.  Check the URL for correctness or try again later.");
@@ -119,9 +120,9 @@ namespace PelvaZa.DataTools
                                         // Same pacing as the schedule download: one report per 20
                                         // reads of up to 8192 bytes, with the percent computed in
                                         // decimal.
-                                        if (totalReads % 20 == 0)
+                                        if (totalReads % 20 == 0 && totalBytes > 0)
                                         {
-                                            progress.ProgressPercentage = (int)(totalRead/totalBytes*100);
+                                            progress.ProgressPercentage = (int)(totalRead/totalBytes.Value*100);
                                             ProgressChanged(this, progress);
                                         }
                                     }
@@ -194,9 +195,9 @@ namespace PelvaZa.DataTools
                         // Pipe-separated. Fields 0 to 11 are read, so a numeric row with fewer
                         // than 12 fields throws and aborts the whole parse.
                         var cols = line.Split('|');
-                        // Parsed with the current culture. The value is scaled by 1,000,000, so
-                        // 98.5 gives 98500000.
-                        if (decimal.TryParse(cols[0], out var freq))
+                        // Parsed with a decimal point whatever the culture. The value is scaled
+                        // by 1,000,000, so 98.5 gives 98500000.
+                        if (decimal.TryParse(cols[0], NumberStyles.Number, CultureInfo.InvariantCulture, out var freq))
                         {
                             var r = new FreqRecord();
                             if (UseDefaults)
@@ -254,7 +255,7 @@ namespace PelvaZa.DataTools
                             r.Power = 0;
                             if (!string.IsNullOrEmpty(cols[5]))
                             {
-                                r.Power = (int)(1000 * Convert.ToDecimal(cols[5]));
+                                r.Power = (int)(1000 * Convert.ToDecimal(cols[5], CultureInfo.InvariantCulture));
                             }
                             // Coordinates are stored only when both are present.
                             if (!string.IsNullOrEmpty(cols[10]) && !string.IsNullOrEmpty(cols[11]))
