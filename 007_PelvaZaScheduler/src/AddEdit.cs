@@ -95,6 +95,7 @@ namespace PelvaZa.Scheduler
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error
                 );
+                Cursor = Cursors.Default;
                 return;
             }
 
@@ -177,7 +178,7 @@ namespace PelvaZa.Scheduler
                             _stationTable = null;
                             _stationTable = new DataTable();
                             da.Fill(_stationTable);
-                            var cmd = new SQLiteCommand($"select Name from Schedules where Id = {_scheduleId}", connection);
+                            using var cmd = new SQLiteCommand($"select Name from Schedules where Id = {_scheduleId}", connection);
                             scheduleName.Text = cmd.ExecuteScalar().ToString();
                         }
                     }
@@ -363,6 +364,8 @@ namespace PelvaZa.Scheduler
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error
                         );
+                        // Nothing was saved: the Close below ends the dialog as cancelled, not OK.
+                        DialogResult = DialogResult.None;
                     }
                 }
             }
@@ -440,7 +443,7 @@ namespace PelvaZa.Scheduler
             {
                 // Ensure that the cell used for the template is a CalendarCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(CalendarCell)))
+                    !typeof(CalendarCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("Must be a CalendarCell");
                 }

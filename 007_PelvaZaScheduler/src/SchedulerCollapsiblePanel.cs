@@ -52,7 +52,7 @@ namespace PelvaZa.Scheduler
                 _freqs.Columns.Add("Frequency", typeof(long));
                 _freqs.Columns.Add("Description", typeof(string));
                 _fileTarget = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\PelvaZa.Scheduler.Logs\\" +
-                              DateTime.Now.ToString("yyyy -MM-dd") + ".log";
+                              DateTime.Now.ToString("yyyy-MM-dd") + ".log";
             }
             catch (Exception ex)
             {
@@ -80,7 +80,7 @@ namespace PelvaZa.Scheduler
 
         private void buttonManage_Click(object sender, EventArgs e)
         {
-            var f = new Manage
+            using var f = new Manage
             {
                 Icon = ParentForm.Icon
             };
@@ -143,8 +143,9 @@ namespace PelvaZa.Scheduler
                         Refresh();
                         return;
                     }
-                StartSchedulerTimer();
+                // Set first: a start that fails clears it again.
                 _started = true;
+                StartSchedulerTimer();
             }
             else
             {

@@ -302,7 +302,8 @@ namespace PelvaZa.Scheduler
             try
             {
                 // IgnoreDates and LogActivities are copied here. Toggling the checkboxes during a
-                // run affects only the next run.
+                // run affects only the next run. A timer left by a run that ended itself goes.
+                _schedulerTimer?.Dispose();
                 _schedulerTimer = new SchedulerTimer(_controlInterface, _fileTarget!)
                 {
                     IgnoreDates = _ignoreDates,
@@ -366,6 +367,8 @@ namespace PelvaZa.Scheduler
                     break;
             }
 
+            // A run that a status ended can be started again from the button.
+            if (!_started) buttonRun.Text = "Run the selected Schedule";
             // Forces a repaint so label changes appear right away.
             Refresh();
         }

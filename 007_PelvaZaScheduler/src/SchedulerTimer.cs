@@ -191,6 +191,7 @@ public class SchedulerTimer : IDisposable
                     Message = m
                 };
                 OnUpdateStatus(this, s);
+                return false;
             }
         }
         catch (Exception exp)
@@ -199,6 +200,7 @@ public class SchedulerTimer : IDisposable
             var m = "An error occurred.  The error was: \n\r" + exp.Message + "\n\r" + exp.StackTrace.Trim();
             o.Message = m;
             OnUpdateStatus?.Invoke(this, o);
+            return false;
         }
 
         return true;
@@ -285,6 +287,13 @@ public class SchedulerTimer : IDisposable
             }
             _controlInterface.TuningLimit = 0.5f;
             _controlInterface.TuningStyle = TuningStyle.CenterMarker;
+            // A Stop that came in meanwhile may have given the user's settings back first.
+            if (_stopRequested)
+            {
+                _controlInterface.TuningStyle = _saveTuningStyle;
+                _controlInterface.TuningLimit = _saveTuningLimit;
+                return;
+            }
             _controlInterface.SetFrequency(ev, true);
             var d = _se.ItemArray[2];
             if (LogActivities)

@@ -18,9 +18,9 @@ public class TimeColumn : DataGridViewColumn
         get => base.CellTemplate;
         set
         {
-            // Null is passed through to the base. Any other template must be of a type that
-            // TimeCell can be assigned to.
-            if (value != null && !value.GetType().IsAssignableFrom(typeof(TimeCell)))
+            // Null is passed through to the base. Any other template must be a TimeCell or a
+            // subclass of it.
+            if (value != null && !typeof(TimeCell).IsAssignableFrom(value.GetType()))
                 throw new InvalidCastException("Must be a TimeCell");
             base.CellTemplate = value;
         }
