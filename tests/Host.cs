@@ -39,6 +39,9 @@ namespace PelvaZa.Tests
 
         public List<string> Dialogs { get; } = new();
 
+        /// <summary>Answers the message boxes with Cancel or No instead.</summary>
+        public bool Refuse { get; set; }
+
         /// <summary>A fresh settings file and no databases, with the given settings.</summary>
         public static void Reset(params string[] keysAndValues)
         {
@@ -155,7 +158,7 @@ namespace PelvaZa.Tests
                 var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
                 Dialogs.Add($"{box.Text}: {text}");
                 // Answered as a user who agrees: OK or Yes where the box offers it.
-                var agree = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") is "OK" or "Yes");
+                var agree = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") is var text && (Refuse ? text is "Cancel" or "No" : text is "OK" or "Yes"));
                 Action answer = () =>
                 {
                     if (agree != null) agree.PerformClick();

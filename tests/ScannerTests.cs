@@ -244,9 +244,17 @@ namespace PelvaZa.Tests
             var (host, panel) = Scanner("ScanEnableBenchmark", "True");
             using (host)
             {
+                // Cancelling the benchmark's question leaves the scanner as it was.
+                host.Refuse = true;
                 Scan(panel);
-                Assert.True(Host.Pump(() => host.Dialogs.Count == 2, 40000));
-                Assert.Contains("Frequencies scanned per second", host.Dialogs[1]);
+                host.Refuse = false;
+                Assert.Equal("Scan", Host.Find<Button>(panel, "scanButton").Text);
+                Assert.True(Host.Find<Control>(panel, "scanTargetPanel").Enabled);
+                Assert.True(Host.Field<ToolStripMenuItem>(panel, "menuPreferences").Enabled);
+
+                Scan(panel);
+                Assert.True(Host.Pump(() => host.Dialogs.Count == 3, 40000));
+                Assert.Contains("Frequencies scanned per second", host.Dialogs[2]);
                 Assert.True(long.Parse(Clipboard.GetText()) > 0);
             }
         }

@@ -437,6 +437,10 @@ namespace PelvaZa.FreqMgr
 
             EditForm = null;
             _freqmgr.EditForm = null;
+            // The panel lives on, so it no longer calls this closed window.
+            _freqmgr.ScannerStateChanged -= FreqMgrScannerStateChanged;
+            _freqmgr.GroupsUpdated -= GroupsUpdated;
+            _freqmgr.FreqChange -= FreqChanged;
             var cols = dgv.Columns.Cast<DataGridViewColumn>().Select(c => new ColInfo
             {
                 Name = c.Name,
@@ -525,7 +529,7 @@ namespace PelvaZa.FreqMgr
                 return;
             }
 
-            SaveRowValues();
+            if (!SaveRowValues()) return;
             StationSelected?.Invoke(this, new StationSelectedEventArgs(_fr));
         }
 
@@ -1336,11 +1340,12 @@ namespace PelvaZa.FreqMgr
         }
 
         /// <summary>
-        /// Only single quotes are doubled. Every other character reaches the LIKE pattern as typed.
+        /// Single quotes are doubled, and the LIKE pattern's own characters * % [ ] are bracketed,
+        /// so each is matched as typed.
         /// </summary>
         private static string EscapeFilterValue(string value)
         {
-            return value.Replace("'", "''");
+            return System.Text.RegularExpressions.Regex.Replace(value, @"[*%\[\]]", "[$0]").Replace("'", "''");
         }
 
         internal void CloseBrowseWindow()
@@ -1974,6 +1979,12 @@ namespace PelvaZa.FreqMgr
         /// </summary>
         private void PositionGridByFreq(long targetFreq)
         {
+            // The panel asks from its own thread; the grid is moved on this window's.
+            if (dgv.InvokeRequired)
+            {
+                dgv.BeginInvoke(new Action(() => PositionGridByFreq(targetFreq)));
+                return;
+            }
             try
             {
                 lock (_gridLocker)
@@ -2055,6 +2066,12 @@ namespace PelvaZa.FreqMgr
         /// </summary>
         private void PositionGridByFreqAndDesc(object sender, DoWorkEventArgs e)
         {
+            // The worker and the panel's thread hand the move to this window's thread.
+            if (dgv.InvokeRequired)
+            {
+                dgv.BeginInvoke(new Action(() => PositionGridByFreqAndDesc(sender, e)));
+                return;
+            }
             var args = (object[])e.Argument;
             var freq = Convert.ToInt64(args[0]);
             var desc = (string)args[1];
@@ -2108,9 +2125,9 @@ namespace PelvaZa.FreqMgr
         /// <summary>
         /// Copies the first selected row into the reused _fr. Only these fields are copied; other
         /// FreqRecord members keep what they held before. An empty StepSizeValue makes int.Parse
-        /// throw and shows the error box.
+        /// throw and shows the error box, and false is returned.
         /// </summary>
-        private void SaveRowValues()
+        private bool SaveRowValues()
         {
             try
             {
@@ -2142,7 +2159,9 @@ namespace PelvaZa.FreqMgr
             {
                 MessageBox.Show(@"Error in SaveRowValues: " + ex.Message + "\n\r" + ex.StackTrace,
                     PluginDisplayName + @" Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
+            return true;
         }
 
         /// <summary>

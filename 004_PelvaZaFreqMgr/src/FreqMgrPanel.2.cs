@@ -395,7 +395,7 @@ namespace PelvaZa.FreqMgr
                     try
                     {
                         var sql = "select count(*) from data where frequency = @frequency and description = @description";
-                        var testCmd = new SQLiteCommand(sql, _conn);
+                        using var testCmd = new SQLiteCommand(sql, _conn);
                         testCmd.Parameters.AddWithValue("@frequency", settings.Frequency);
                         testCmd.Parameters.AddWithValue("@description", settings.Description ?? string.Empty);
                         var row = Convert.ToInt32(testCmd.ExecuteScalar());

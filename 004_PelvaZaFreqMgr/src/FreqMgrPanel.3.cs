@@ -177,10 +177,13 @@ namespace PelvaZa.FreqMgr
         {
             groupList.SelectedIndex = groupList.FindStringExact(currGroup);
 
-            if (groupList.SelectedIndex == -1)
+            // The name is looked up again: Mono's bound list keeps its first item for an index
+            // of -1.
+            if (groupList.FindStringExact(currGroup) == -1)
             {
                 groupList.SelectedIndex = groupList.FindStringExact(Shared.NoneText);
                 groupList.Text = Shared.NoneText;
+                return;
             }
 
             groupList.Text = currGroup;
@@ -1068,8 +1071,8 @@ namespace PelvaZa.FreqMgr
             {
                 _isScanning = false;
                 _scanCanScan = false;
+                // Stopped, not closed, so a later benchmark can start it again.
                 _scanBenchmarkTimer.Enabled = false;
-                _scanBenchmarkTimer.Close();
 
                 _controlInterface.SquelchThreshold = _scanBenchmarkOrigSquelch;
 
@@ -1088,18 +1091,18 @@ namespace PelvaZa.FreqMgr
                     completedLoopFreqs = _scanBenchmarkLoopCount * loopFreqs;
                 }
 
-                // Seconds is only the seconds part of the elapsed time, from 0 to 59, not the
-                // total. A run shorter than one second divides by zero, which the catch swallows.
-                var ranForSeconds = _benchmarkStopwatch.Elapsed.Seconds;
+                // The whole elapsed time, in seconds with their fraction.
+                var ranForSeconds = _benchmarkStopwatch.Elapsed.TotalSeconds;
 
-                _scanBenchmarkFreqsScannedPerSecond = (completedLoopFreqs + remainingFreqs) / ranForSeconds;
+                _scanBenchmarkFreqsScannedPerSecond = (long)((completedLoopFreqs + remainingFreqs) / ranForSeconds);
 
                 _benchmarkStopwatch.Reset();
 
                 ResetScannerControls();
                 scanButton.Text = "Scan";
                 menuPreferences.Enabled = true;
-                // Clipboard access needs the UI thread, while this handler runs on a timer thread.
+                // The clipboard is set once this handler, which runs on the panel's thread, has
+                // shown its result.
                 BeginInvoke((Action)(() => { Clipboard.SetText(_scanBenchmarkFreqsScannedPerSecond.ToString(CultureInfo.InvariantCulture)); }));
                 MessageBox.Show($"{_scanBenchmarkFreqsScannedPerSecond:N0} Frequencies scanned per second", "ᶠᵐˢ Frequency Manager + Scanner Benchmark Results", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }

@@ -255,9 +255,15 @@ namespace PelvaZa.FreqMgr
                     if (MessageBox.Show(message, @"ᶠᵐˢ Frequency Manager + Scanner Information",
                         MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.Cancel)
                     {
-                        // Cancelling here leaves the controls and button handlers in their started
-                        // state, because only _isScanning is reset.
+                        // Cancelling undoes the start as the empty-group check above does.
                         _isScanning = false;
+                        _scanCanScan = false;
+                        _queueTimer.Stop();
+                        ResetScannerControls();
+                        SetScanButtonEventHandlers();
+                        scanTargetPanel.Enabled = menuPreferences.Enabled = true;
+                        IsScanning = false;
+                        scanButton.Text = @"Scan";
                         return;
                     }
 
@@ -524,7 +530,8 @@ namespace PelvaZa.FreqMgr
         {
             _scanFreqPtr++;
             // Wraps to the first row after the last, so the group scan loops forever; with an
-            // empty table the read below throws and the loop keeps retrying.
+            // empty or shortened table the read below throws, the table is reloaded and the loop
+            // keeps retrying.
             if (_scanFreqPtr >= _scanFreqTable.Rows.Count)
             {
                 _scanFreqPtr = 0;
@@ -539,7 +546,7 @@ namespace PelvaZa.FreqMgr
                         curRow = _scanFreqTable.Rows[_scanFreqPtr];
                     }
                 }
-                catch (RowNotInTableException)
+                catch (Exception ex) when (ex is RowNotInTableException || ex is IndexOutOfRangeException)
                 {
                     LoadScanFreqTable();
                     _scanFreqPtr = 0;

@@ -160,10 +160,14 @@ namespace PelvaZa.FreqMgr
                 cmd.Parameters.AddWithValue("@flagged", Convert.ToInt32(newRecord.Flagged));
                 cmd.ExecuteNonQuery();
 
-                row["Locked"] = newRecord.Locked;
-                row["Flagged"] = newRecord.Flagged;
-                // The heard flag is set only when a record is locked without being flagged.
-                if (newRecord.Flagged == 0) row["Heard"] = true;
+                // The scan thread selects from the same table under this lock.
+                lock (_stationTableLocker)
+                {
+                  row["Locked"] = newRecord.Locked;
+                  row["Flagged"] = newRecord.Flagged;
+                  // The heard flag is set only when a record is locked without being flagged.
+                  if (newRecord.Flagged == 0) row["Heard"] = true;
+                }
 
                 BrowseForm?.SetFreqFlags(newRecord.Frequency, Convert.ToInt64(newRecord.Locked), Convert.ToInt64(newRecord.Flagged));
               }
@@ -283,7 +287,6 @@ namespace PelvaZa.FreqMgr
 
     protected override void Dispose(bool disposing)
     {
-      // The base Dispose is not called here.
       if (!disposing) return;
 
       _boldFont?.Dispose();
@@ -292,6 +295,7 @@ namespace PelvaZa.FreqMgr
       _timerFont?.Dispose();
       _transparentBrush?.Dispose();
       components?.Dispose();
+      base.Dispose(disposing);
     }
 
     private void ScanGroupRB_CheckedChanged(object sender, EventArgs e)

@@ -287,6 +287,8 @@ public sealed partial class FreqMgrPanel : UserControl
             // The benchmark runs for 10000 ms, ten seconds, before its single Elapsed event fires.
             _scanBenchmarkTimer.Interval = 10000;
             _scanBenchmarkTimer.AutoReset = false;
+            // Elapsed changes the panel's controls, so it runs on the panel's thread.
+            _scanBenchmarkTimer.SynchronizingObject = this;
             _scanBenchmarkTimer.Elapsed += ScanBenchmarkTimerElapsed;
 
             // The shared static reference is set before the UI defaults below, so other parts of

@@ -102,19 +102,30 @@ namespace PelvaZa.FreqMgr
 
         #region Utility Methodss
 
-        private void SaveData()
+        private bool SaveData()
         {
             // Needs Groups_Load to have run. The adapter and the command builder created there
             // write inserts, edits and deletes.
-            _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            try
+            {
+                _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            }
+            catch (Exception ex)
+            {
+                // An edit the database refuses is shown, and stays in the window to be put right.
+                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
+                    $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
 
-            // The event fires only after Update returns. If Update throws, listeners are not told.
+            // The event fires only after Update returns. If Update fails, listeners are not told.
             if (GroupsUpdated == null)
             {
-                return;
+                return true;
             }
             _gupd = new GroupsUpdatedEventArgs();
             GroupsUpdated(this, _gupd);
+            return true;
         }
 
         internal void CloseGroups()
@@ -132,7 +143,7 @@ namespace PelvaZa.FreqMgr
         {
             switch (e.KeyCode)
             {
-                case Keys.Delete:
+                case Keys.Delete when dgv.SelectedRows.Count > 0:
                     // MultiSelect is off, so SelectedRows[0] is the single selected row. Cancel
                     // marks the key handled, so the grid keeps the row.
                     if (MessageBox.Show(dgv.SelectedRows[0].Cells["Name"].EditedFormattedValue + "\n\r" + "Are you sure you want to delete this Group?", PluginDisplayName + " Warning", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.Cancel)
@@ -143,10 +154,10 @@ namespace PelvaZa.FreqMgr
                     // A row not yet saved has an empty Id and no GroupFreq rows. Only the
                     // frequency links are deleted here. The grid removes the Groups row, and the
                     // next SaveData writes that removal.
-                    if (dgv.SelectedRows[0].Cells["Id"].Value.ToString() != string.Empty)
+                    if (Convert.ToString(dgv.SelectedRows[0].Cells["Id"].Value) != string.Empty)
                     {
-                        var _conn = Shared.GetSqlConnection();
-                        var _nonQryCmd = new SQLiteCommand("delete from GroupFreq where GroupId = @groupId", _conn);
+                        using var _conn = Shared.GetSqlConnection();
+                        using var _nonQryCmd = new SQLiteCommand("delete from GroupFreq where GroupId = @groupId", _conn);
                         _nonQryCmd.Parameters.AddWithValue("@groupId", dgv.SelectedRows[0].Cells["Id"].Value);
                         _nonQryCmd.ExecuteNonQuery();
                         _gupd = new GroupsUpdatedEventArgs();
@@ -197,7 +208,11 @@ namespace PelvaZa.FreqMgr
         private void GroupsFormClosing(object sender, FormClosingEventArgs e)
         {
             // This writes edits the grid has not yet committed through Validated.
-            SaveData();
+            if (!SaveData())
+            {
+                e.Cancel = true;
+                return;
+            }
             try
             {
                 Shared.SaveWindowSettings(ConfigKey, Size, Location);
@@ -225,6 +240,9 @@ namespace PelvaZa.FreqMgr
             // final layout.
             Width += 1;
             Height += 1;
+            // Back to the size it opened in, so the size saved on each change does not grow.
+            Width -= 1;
+            Height -= 1;
             ResumeLayout();
         }
 

@@ -102,9 +102,20 @@ namespace PelvaZa.FreqMgr
             dgv.PerformLayout();
         }
 
-        private void SaveData()
+        private bool SaveData()
         {
-            _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            try
+            {
+                _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            }
+            catch (Exception ex)
+            {
+                // An edit the database refuses is shown, and stays in the window to be put right.
+                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
+                    $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            return true;
         }
 
         internal void CloseProtocols()
@@ -114,7 +125,7 @@ namespace PelvaZa.FreqMgr
 
         private void DgvKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode != Keys.Delete)
+            if (e.KeyCode != Keys.Delete || dgv.SelectedRows.Count == 0)
             {
                 return;
             }
@@ -137,7 +148,8 @@ namespace PelvaZa.FreqMgr
                 // Protocol row itself leaves the database at the next SaveData.
                 // EditedFormattedValue means any text still being typed in the cell is what gets
                 // matched.
-                SQLiteCommand command = new SQLiteCommand("update Data set Protocol = @unid where Protocol = @name", Shared.GetSqlConnection());
+                using SQLiteConnection connection = Shared.GetSqlConnection();
+                using SQLiteCommand command = new SQLiteCommand("update Data set Protocol = @unid where Protocol = @name", connection);
                 _ = command.Parameters.AddWithValue("@unid", Shared.UnidText);
                 _ = command.Parameters.AddWithValue("@name", dgv.SelectedRows[0].Cells["Name"].EditedFormattedValue);
                 _ = command.ExecuteNonQuery();
@@ -148,6 +160,8 @@ namespace PelvaZa.FreqMgr
             {
                 _ = MessageBox.Show($"An unknown error occurred and the Protocol could not be deleted.  Please try again later.",
                     $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                // The grid keeps the row, so the next save does not delete it either.
+                e.Handled = true;
                 return;
             }
         }
@@ -190,7 +204,11 @@ namespace PelvaZa.FreqMgr
 
         private void ProtocolsFormClosing(object sender, FormClosingEventArgs e)
         {
-            SaveData();
+            if (!SaveData())
+            {
+                e.Cancel = true;
+                return;
+            }
             try
             {
                 Shared.SaveWindowSettings(ConfigKey, Size, Location);
@@ -213,6 +231,9 @@ namespace PelvaZa.FreqMgr
             // screen.
             Width += 1;
             Height += 1;
+            // Back to the size it opened in, so the size saved on each change does not grow.
+            Width -= 1;
+            Height -= 1;
             ResumeLayout();
         }
 

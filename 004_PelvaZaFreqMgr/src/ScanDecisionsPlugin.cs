@@ -71,6 +71,8 @@ namespace PelvaZa.FreqMgr
             // Unhooking stops the parent from keeping this disposed control alive and from calling
             // it later.
             _parent.DecisionEvent -= parent_DecisionEvent;
+            _lvFont.Dispose();
+            _dividerPen?.Dispose();
         }
 
         private void parent_DecisionEvent(object sender, DecisionEventArgs e)
@@ -97,7 +99,8 @@ namespace PelvaZa.FreqMgr
             BackColor = lv.BackColor;
             ForeColor = lv.ForeColor;
             // The divider pen follows the text colour, so divider rows match the text. Until
-            // SetColors runs, it stays null.
+            // SetColors runs, it stays null. The earlier pen is released.
+            _dividerPen?.Dispose();
             _dividerPen = new Pen(lv.ForeColor);
         }
 
@@ -187,16 +190,20 @@ namespace PelvaZa.FreqMgr
             float newFontSize = _lvFont.Size - 1;
             // A font smaller than 1 point is refused, so the smallest size reached this way is 1.
             if (newFontSize < 1) return;
+            var oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, newFontSize);
             Shared.ScanDecFontSize(ref lv, newFontSize);
+            oldFont.Dispose();
         }
 
         private void fontLarger_Click(object sender, EventArgs e)
         {
             float newFontSize = _lvFont.Size + 1;
             // There is no upper limit; each click adds 1 point.
+            var oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, newFontSize);
             Shared.ScanDecFontSize(ref lv, newFontSize);
+            oldFont.Dispose();
         }
 
         private void fontSmaller_ForeColorChanged(object sender, EventArgs e)

@@ -167,19 +167,22 @@ namespace PelvaZa.FreqMgr
 
         private void fontSmaller_Click(object sender, EventArgs e)
         {
-            // There is no lower bound. At size 1 the next click asks for a 0pt Font, which throws
-            // ArgumentException.
+            // Sizes below 1 point are refused, so the smallest font is 1 point.
             var s = _lvFont.Size - 1;
-            // The old Font is replaced without being disposed.
+            if (s < 1) return;
+            var oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, s);
             Shared.ScanDecFontSize(ref lv, s);
+            oldFont.Dispose();
         }
 
         private void fontLarger_Click(object sender, EventArgs e)
         {
             var s = _lvFont.Size + 1;
+            var oldFont = _lvFont;
             _lvFont = new Font(lv.Font.FontFamily, s);
             Shared.ScanDecFontSize(ref lv, s);
+            oldFont.Dispose();
         }
 
         private void fontSmaller_ForeColorChanged(object sender, EventArgs e)

@@ -104,9 +104,20 @@ namespace PelvaZa.FreqMgr
             dgv.PerformLayout();
         }
 
-        private void SaveData()
+        private bool SaveData()
         {
-            _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            try
+            {
+                _dataAdapter.Update(Shared.NamedRows(_dataTable));
+            }
+            catch (Exception ex)
+            {
+                // An edit the database refuses is shown, and stays in the window to be put right.
+                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
+                    $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            return true;
         }
 
         internal void CloseServices()
@@ -121,7 +132,7 @@ namespace PelvaZa.FreqMgr
         private void DgvKeyDown(object sender, KeyEventArgs e)
         {
             // Only Delete is intercepted, and every other key keeps its normal grid behaviour.
-            if (e.KeyCode != Keys.Delete)
+            if (e.KeyCode != Keys.Delete || dgv.SelectedRows.Count == 0)
             {
                 return;
             }
@@ -143,7 +154,8 @@ namespace PelvaZa.FreqMgr
                 // Resets every stored frequency that uses this service to the unidentified text.
                 // The grid's own Delete handling removes the Service row from the grid, and the
                 // next SaveData removes it from the database.
-                SQLiteCommand command = new SQLiteCommand("update Data set Service = @unid where Service = @name", Shared.GetSqlConnection());
+                using SQLiteConnection connection = Shared.GetSqlConnection();
+                using SQLiteCommand command = new SQLiteCommand("update Data set Service = @unid where Service = @name", connection);
                 _ = command.Parameters.AddWithValue("@unid", Shared.UnidText);
                 _ = command.Parameters.AddWithValue("@name", dgv.SelectedRows[0].Cells["Name"].EditedFormattedValue);
                 _ = command.ExecuteNonQuery();
@@ -154,6 +166,8 @@ namespace PelvaZa.FreqMgr
             {
                 _ = MessageBox.Show($"An unknown error occurred and the Service could not be deleted.  Please try again later.",
                     $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                // The grid keeps the row, so the next save does not delete it either.
+                e.Handled = true;
                 return;
             }
         }
@@ -196,7 +210,11 @@ namespace PelvaZa.FreqMgr
         private void ServicesFormClosing(object sender, FormClosingEventArgs e)
         {
             // Pending edits and deletions are written before the window goes.
-            SaveData();
+            if (!SaveData())
+            {
+                e.Cancel = true;
+                return;
+            }
             try
             {
                 Shared.SaveWindowSettings(ConfigKey, Size, Location);
@@ -218,6 +236,9 @@ namespace PelvaZa.FreqMgr
             // showing.
             Width += 1;
             Height += 1;
+            // Back to the size it opened in, so the size saved on each change does not grow.
+            Width -= 1;
+            Height -= 1;
             ResumeLayout();
         }
 
