@@ -368,18 +368,19 @@ public sealed partial class FreqMgrCollapsiblePanel
                 var linePoint1 = new Point(freqPoint, _spectrum.Height - 30);
 
                 //draw a vertical line from sd# to x axis
-                e.Graphics.DrawLine(new Pen(_spectrumFreqInfoLineBrush), linePoint0, linePoint1);
+                using var linePen = new Pen(_spectrumFreqInfoLineBrush);
+                e.Graphics.DrawLine(linePen, linePoint0, linePoint1);
 
                 if (freq.Frequency <= _spectrum.CenterFrequency)
                 {
-                    e.Graphics.DrawLine(new Pen(_spectrumFreqInfoLineBrush), linePoint0,
+                    e.Graphics.DrawLine(linePen, linePoint0,
                         new Point(linePoint0.X + 4, linePoint0.Y));
                     e.Graphics.DrawString(freq.Data, _spectrumFreqDataFont, _spectrumFreqInfoTextBrush,
                         new Point(strStart.X + 5, strStart.Y), _spectrumFreqDataTextFormat);
                 }
                 else
                 {
-                    e.Graphics.DrawLine(new Pen(_spectrumFreqInfoLineBrush), new Point(linePoint0.X - 5, linePoint0.Y),
+                    e.Graphics.DrawLine(linePen, new Point(linePoint0.X - 5, linePoint0.Y),
                         linePoint0);
                     e.Graphics.DrawString(freq.Data, _spectrumFreqDataFont, _spectrumFreqInfoTextBrush,
                         new Point(strStart.X - 5, strStart.Y), _spectrumFreqDataTextFormat);
@@ -426,6 +427,8 @@ public sealed partial class FreqMgrCollapsiblePanel
 
     private void SpectrumAnalyzerFreqDesc(CustomPaintEventArgs e)
     {
+        _timerFont?.Dispose();
+        _boldFont?.Dispose();
         _timerFont = new Font(_spectrum.Font.FontFamily, 6.0F);
         _boldFont = new Font(_spectrum.Font, _descriptionFontWeight);
 

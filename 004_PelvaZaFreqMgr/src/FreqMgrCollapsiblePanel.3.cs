@@ -384,9 +384,9 @@ namespace PelvaZa.FreqMgr
             // applies. 12000 skips this step and the next, then 12000 * 10000 = 120,000,000 is
             // already past the last check.
             if (frq < 1000) frq *= 1000000;
-            // A value from 1000 up to 9999 is taken as kilohertz-like and multiplied here. 2500,
-            // for example, becomes 2,500,000,000, and that passes every later check.
-            if (frq < 10000) frq *= 1000000;
+            // A value from 1000 up to 9999 is taken as megahertz typed without its point, like
+            // those below. 1455, for example, becomes 145,500,000.
+            if (frq < 10000) frq *= 100000;
             // 50000 becomes 500,000,000 here and is then large enough to skip the last step.
             if (frq < 100000) frq *= 10000;
             // 500000 becomes 500,000,000. Anything at or above 1,000,000 arrives unchanged and is
@@ -829,10 +829,9 @@ namespace PelvaZa.FreqMgr
             {
                 groupList.SelectedIndex = groupList.FindStringExact(Shared.NoneText, 0);
                 groupList.Text = Shared.NoneText;
+                return;
             }
 
-            // This line runs in both cases, so the text always shows currGroup even when that name
-            // was not found in the list.
             groupList.Text = currGroup;
         }
 

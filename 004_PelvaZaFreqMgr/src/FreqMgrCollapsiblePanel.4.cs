@@ -433,9 +433,9 @@ namespace PelvaZa.FreqMgr
 						}
 						else
 						{
-							// Converts a low-res bin index to hertz. Integer division truncates
-							// the ratio; for example, 1,500,000 / 750,000 = 2 hertz per bin.
-							newFreq = (arrayLenNormal / arrayLenFLR) * ptr;
+							// Converts a low-res bin index to hertz. The bin is scaled before the
+							// division, so a ratio that is not whole is not truncated.
+							newFreq = (long)arrayLenNormal * ptr / arrayLenFLR;
 						}
 
 						if (_controlInterface.Frequency + newFreq > _hiFreq)
@@ -488,6 +488,9 @@ namespace PelvaZa.FreqMgr
 								if (_scanCurrentdB < _scanTargetSigStrength)
 								{
 									ScanDisplayDecision(currNewFreq2, $"{desiredSignalStrength:N0}dBFS detected but was {_scanCurrentdB:N0}dBFS after tuning", true);
+									// Steps past it, as for an ignored frequency, so the next
+									// snapshot does not find the same peak again.
+									ScanSetFreq(currNewFreq2+_stepSize);
 									continue;
 								}
 							}
@@ -752,21 +755,21 @@ namespace PelvaZa.FreqMgr
 			try
 			{
 				scanButton.Checked = false;
+				// Stopped, not closed, so a later benchmark can start it again.
 				_scanBenchmarkTimer.Enabled = false;
-				_scanBenchmarkTimer.Close();
 				_controlInterface.SquelchThreshold = _scanBenchmarkOrigSquelch;
 
 				// Hertz covered: each full wrap counts as the whole range, plus the part of the
 				// current pass.
 				var totalFreqPerScan = _scanBenchmarkLoopCount * (_hiFreq - _lowFreq);
 				var totalFreqLastScan = _controlInterface.Frequency - _lowFreq;
-				// Elapsed.Seconds is only the seconds part of the time (0–59), not the total
-				// seconds. A zero value throws here and the exception is swallowed.
-				var scannerTookSeconds = _benchmarkStopwatch.Elapsed.Seconds;
-				_scanBenchmarkTotalFreqsScanned = (totalFreqPerScan+totalFreqLastScan) / scannerTookSeconds;
+				// The whole elapsed time, in seconds with their fraction.
+				var scannerTookSeconds = _benchmarkStopwatch.Elapsed.TotalSeconds;
+				_scanBenchmarkTotalFreqsScanned = (long)((totalFreqPerScan+totalFreqLastScan) / scannerTookSeconds);
 				_benchmarkStopwatch.Reset();
 
-				// The clipboard needs the UI thread, because this handler runs on a timer thread.
+				// The clipboard is set once this handler, which runs on the panel's thread, has
+				// shown its result.
 				BeginInvoke(new Action(() =>
 				{
 					Clipboard.SetText(_scanBenchmarkTotalFreqsScanned.ToString(CultureInfo.InvariantCulture));
@@ -864,9 +867,14 @@ namespace PelvaZa.FreqMgr
 						// should not affect anything as it was closing at that state anyway.
 					}
 
-					// Restores the tuning settings that were replaced when the scan started.
-					_controlInterface.TuningLimit = _saveTuningLimit;
-					_controlInterface.TuningStyle = _saveTuningStyle;
+					// Restores the tuning settings that were replaced when the scan started, if a
+					// start got as far as saving them.
+					if (_tuningSaved)
+					{
+						_controlInterface.TuningLimit = _saveTuningLimit;
+						_controlInterface.TuningStyle = _saveTuningStyle;
+						_tuningSaved = false;
+					}
 
 					scanSkipButton.Enabled = _scanCanScan;
 					scanLockOutButton.Enabled = _scanCanScan;
@@ -968,8 +976,8 @@ namespace PelvaZa.FreqMgr
 					}
 					else
 					{
-						// The squelch is raised before the original is saved, so the value saved
-						// and later restored is 100, not the user's.
+						// The user's squelch is saved before it is raised, and restored afterwards.
+						_scanBenchmarkOrigSquelch = _controlInterface.SquelchThreshold;
 						_controlInterface.SquelchThreshold = 100;
 
 						scanFreqRB.Checked = true;
@@ -980,8 +988,6 @@ namespace PelvaZa.FreqMgr
 						_lowFreq = Convert.ToInt64(scanLowerFreqNud.Value);
 						_hiFreq = Convert.ToInt64(scanUpperFreqNud.Value);
 						targetDb.Value = 0;
-
-						_scanBenchmarkOrigSquelch = _controlInterface.SquelchThreshold;
 
 						_controlInterface.Perform();	// Reset Squelch Ctrl
 
@@ -1007,6 +1013,7 @@ namespace PelvaZa.FreqMgr
 				_controlInterface.TuningLimit = (float)0.5;		//This does not need to be settable
 				_saveTuningStyle = _controlInterface.TuningStyle;
 				_controlInterface.TuningStyle = TuningStyle.Free;
+				_tuningSaved = true;
 
 				// Jump to the low frequency when in range mode
 				if (scanFreqRB.Checked)

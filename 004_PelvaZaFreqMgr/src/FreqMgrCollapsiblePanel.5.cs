@@ -109,9 +109,9 @@ namespace PelvaZa.FreqMgr
             }
 
             DataRow dr = null;
-            // If reading the row fails with RowNotInTableException, the table is reloaded and the
-            // pointer reset to 0, then the read is retried. An empty table makes the indexer throw
-            // an exception that is not caught here.
+            // If reading the row fails with RowNotInTableException, or with IndexOutOfRangeException
+            // on an empty or shortened table, the table is reloaded and the pointer reset to 0, then
+            // the read is retried.
             while (dr == null)
             {
                 try
@@ -121,7 +121,7 @@ namespace PelvaZa.FreqMgr
                         dr = _scanFreqTable.Rows[_scanFreqPtr];
                     }
                 }
-                catch (RowNotInTableException)
+                catch (Exception ex) when (ex is RowNotInTableException || ex is IndexOutOfRangeException)
                 {
                     LoadScanFreqTable();
                     _scanFreqPtr = 0;
@@ -424,7 +424,9 @@ namespace PelvaZa.FreqMgr
                 var count = q.Count;
                 while (q.Count > 0)
                 {
-                    var r = (FreqRecord)q.Dequeue();
+                    // EnqueueFreqRecord fills the queue under the same lock.
+                    FreqRecord r;
+                    lock (q) r = (FreqRecord)q.Dequeue();
                     var freq = r.Frequency;
                     var whereClause = "Frequency = " + r.Frequency + " and Mode = '" + r.Mode + @"'";
                     // First get get the table rows associated with this frequency and mode
@@ -439,7 +441,7 @@ namespace PelvaZa.FreqMgr
                         {
                             // Not on the stationTable
                             // Update the database and the station table
-                            var updateCmd =
+                            using var updateCmd =
                                 new SQLiteCommand(
                                     "insert into Data ([Call Sign],Center,[CW Shift],Date,Description," +
                                     "[Filter Bandwidth],[Filter Order],[Filter Type],Frequency,Mode,Notes,Protocol," +
@@ -475,7 +477,8 @@ namespace PelvaZa.FreqMgr
                             // insert, so it returns this row's id. If it stays 0, the in-memory
                             // station table and browse grid are left without the row.
                             long id = 0;
-                            using (var rdr = new SQLiteCommand("select last_insert_rowid()", _conn).ExecuteReader())
+                            using (var idCmd = new SQLiteCommand("select last_insert_rowid()", _conn))
+                            using (var rdr = idCmd.ExecuteReader())
                             {
                                 while (rdr.Read()) id = Convert.ToInt64(rdr[0]);
                             }
@@ -533,7 +536,7 @@ namespace PelvaZa.FreqMgr
                                 // Updates related to scanBothButton
                                 if (_scanUpdateDateTime)
                                 {
-                                    var updateCmd =
+                                    using var updateCmd =
                                         new SQLiteCommand("update Data set Date = @date, Heard=@heard where Id = @id",
                                             _conn);
                                     updateCmd.Parameters.Clear();
@@ -547,7 +550,7 @@ namespace PelvaZa.FreqMgr
                                 // Update all non-zero entries, don't remove them
                                 if(r.Locked || r.Flagged)
                                 {
-                                    var updateCmd =
+                                    using var updateCmd =
                                         new SQLiteCommand("update Data set Flagged = @flagged, Locked = @locked where Id = @id",
                                             _conn);
                                     updateCmd.Parameters.Clear();
@@ -723,6 +726,7 @@ namespace PelvaZa.FreqMgr
             _timerFont?.Dispose();
             _transparentBrush?.Dispose();
             components?.Dispose();
+            base.Dispose(disposing);
         }
 
         private void ScanGroupRB_CheckedChanged(object sender, EventArgs e)

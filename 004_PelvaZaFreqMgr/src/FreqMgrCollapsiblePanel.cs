@@ -228,6 +228,7 @@ namespace PelvaZa.FreqMgr
         private string _scanLockedFreqBackcolor;
         private string _scanLockedFreqForecolor;
         private TuningStyle _saveTuningStyle;
+        private bool _tuningSaved;
 
         #region Controls
 
@@ -349,6 +350,8 @@ namespace PelvaZa.FreqMgr
 
                 _scanBenchmarkTimer.Interval = 10000; //give 10 seconds to run a benchmark
                 _scanBenchmarkTimer.AutoReset = false;
+                // Elapsed changes the panel's controls, so it runs on the panel's thread.
+                _scanBenchmarkTimer.SynchronizingObject = this;
                 _scanBenchmarkTimer.Elapsed += ScanBenchmarkTimerElapsed;
                 // Registers this instance as the single shared panel that other plugin parts reach
                 // through Shared.

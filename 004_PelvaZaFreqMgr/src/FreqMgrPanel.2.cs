@@ -48,6 +48,8 @@ namespace PelvaZa.FreqMgr
         {
             if (_spectrum == null) return;
 
+            _timerFont?.Dispose();
+            _boldFont?.Dispose();
             _timerFont = new Font(_spectrum.Font.FontFamily, 6);
             _boldFont = new Font(_spectrum.Font, _descriptionFontWeight);
             var tw = TextRenderer.MeasureText("C", _timerFont).Width;
@@ -651,7 +653,7 @@ namespace PelvaZa.FreqMgr
                 !decimal.TryParse(((string) data.GetData(DataFormats.Text)).Trim().TrimStart('0'), NumberStyles.Any,
                     CultureInfo.CurrentCulture, out var frq)) return;
             if (frq < 1000) frq *= 1000000;
-            if (frq < 10000) frq *= 1000000;
+            if (frq < 10000) frq *= 100000;
             if (frq < 100000) frq *= 10000;
             if (frq < 1000000) frq *= 1000;
 
