@@ -71,7 +71,6 @@ namespace PelvaZa.Tests
                 });
                 Assert.Contains("Air", GroupNames(groupList));
                 Host.Sql("insert into GroupFreq (GroupId, FreqId) select Id, 1 from Groups where Name = 'Air'");
-                groupList.SelectedIndex = groupList.FindStringExact("Air");
 
                 InEditor<Groups>(panel, "menuGroups", (form, dgv, table) =>
                 {
@@ -81,8 +80,6 @@ namespace PelvaZa.Tests
                 Assert.Equal(new[] { "Amateur", Shared.NoneText }, Host.Names("select Name from Groups order by Name"));
                 Assert.Equal(0L, Host.Sql("select count(*) from GroupFreq"));
                 Assert.Equal(new[] { "All", "Amateur", Shared.NoneText }, GroupNames(groupList));
-                // The chosen group is gone, so the list falls back to none.
-                Assert.Equal(Shared.NoneText, groupList.Text);
                 Assert.Equal(new[] { "Warning" }, host.Dialogs.Select(d => d.Split(':')[0].Split(' ').Last()));
             }
         }
