@@ -96,6 +96,25 @@ namespace PelvaZa.Common
         public static DataRow[] NamedRows(DataTable table) =>
             table.Rows.Cast<DataRow>().Where(r => r.RowState == DataRowState.Deleted || !IsBlank(r)).ToArray();
 
+        /// <summary>
+        /// Writes the names' edits. An edit the database refuses is shown, stays in the window to be
+        /// put right, and false is returned.
+        /// </summary>
+        public static bool SaveNames(System.Data.Common.DbDataAdapter adapter, DataTable table, string caption)
+        {
+            try
+            {
+                adapter.Update(NamedRows(table));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
+                    $"{caption} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
         /// <summary>A row without a name; an edit of it that Mono ends without typing leaves "".</summary>
         private static bool IsBlank(DataRow row) => string.IsNullOrEmpty(row["Name"] as string);
 

@@ -106,17 +106,7 @@ namespace PelvaZa.FreqMgr
         {
             // Needs Groups_Load to have run. The adapter and the command builder created there
             // write inserts, edits and deletes.
-            try
-            {
-                _dataAdapter.Update(Shared.NamedRows(_dataTable));
-            }
-            catch (Exception ex)
-            {
-                // An edit the database refuses is shown, and stays in the window to be put right.
-                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
-                    $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
-            }
+            if (!Shared.SaveNames(_dataAdapter, _dataTable, PluginDisplayName)) return false;
 
             // The event fires only after Update returns. If Update fails, listeners are not told.
             if (GroupsUpdated == null)

@@ -104,18 +104,7 @@ namespace PelvaZa.FreqMgr
 
         private bool SaveData()
         {
-            try
-            {
-                _dataAdapter.Update(Shared.NamedRows(_dataTable));
-            }
-            catch (Exception ex)
-            {
-                // An edit the database refuses is shown, and stays in the window to be put right.
-                MessageBox.Show("The changes could not be saved.  The error was: \n\r" + ex.Message,
-                    $"{PluginDisplayName} Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return false;
-            }
-            return true;
+            return Shared.SaveNames(_dataAdapter, _dataTable, PluginDisplayName);
         }
 
         internal void CloseProtocols()
