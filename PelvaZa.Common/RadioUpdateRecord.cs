@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using SDRSharp.Radio;
 
 namespace PelvaZa.Common
@@ -10,10 +9,6 @@ namespace PelvaZa.Common
     /// </summary>
     internal class RadioUpdateRecord
     {
-        public RadioUpdateRecord()
-        {
-        }
-
         internal Int32 Id { get; set; }
         internal Int64 Frequency { get; set; }
         internal Int64 Center { get; set; }

@@ -51,7 +51,7 @@ namespace PelvaZa.Common
                     Text = $"{freq,10} {e.Decision}"  // For now 'Text' is used to hold the entire string for clipboard copy
                 };
                 _newRecord = false;
-                lvi.ForeColor = Shared.FmsForeColor;
+                lvi.ForeColor = FmsForeColor;
                 lv.Items.Add(lvi);
                 lv.ResumeLayout();
                 // The newest decision is scrolled into view; the earlier ones stay while they fit.

@@ -28,11 +28,11 @@ namespace PelvaZa.Common
 
         private static void BuildConfigObjects()
         {
-            ExeConfigurationFileMap em = new ExeConfigurationFileMap();
+            ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
             // The settings file sits beside this assembly, not beside the host executable, so the
             // add-on keeps its own file.
-            em.ExeConfigFilename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\PelvaZa.FreqMgr.Config";
-            _configObject = ConfigurationManager.OpenMappedExeConfiguration(em, ConfigurationUserLevel.None);
+            fileMap.ExeConfigFilename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\PelvaZa.FreqMgr.Config";
+            _configObject = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
             _appSettings = _configObject.AppSettings.Settings;
         }
 
