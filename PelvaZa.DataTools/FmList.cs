@@ -58,8 +58,8 @@ namespace PelvaZa.DataTools
             {
                 // Download and extraction use separate folders, so files[0] is always the zip and
                 // dataFiles[0] always comes from the archive.
-                _zipFileFolder = Common.Common.GetTemporaryDirectory();
-                _zipUnzipFolder = Common.Common.GetTemporaryDirectory();
+                _zipFileFolder = Common.GetTemporaryDirectory();
+                _zipUnzipFolder = Common.GetTemporaryDirectory();
                 var result = new ProgressEventArgs { ProgressPercentage = 5 };
                 ProgressChanged(new object(), result);
                 _url = url;
@@ -139,8 +139,8 @@ namespace PelvaZa.DataTools
             catch (Exception ex)
             {
                 // Reported rather than rethrown, so the awaiting caller sees a normal completion.
-                var rslt = new ErrorEventArgs { Message = "An error occurred while attempting to download the data.  The error is:\n\r" + ex.Message };
-                Erroroccurred(this, rslt);
+                var error = new ErrorEventArgs { Message = "An error occurred while attempting to download the data.  The error is:\n\r" + ex.Message };
+                ErrorOccurred(this, error);
                 
             }
         }
@@ -156,16 +156,16 @@ namespace PelvaZa.DataTools
                 if (files.Length == 0)
                 {
                     DeleteTempFolders();
-                    var rs1 = new ErrorEventArgs { Message = "An error occurred:  No file was downloaded." };
-                    Erroroccurred(this, rs1);
+                    var error = new ErrorEventArgs { Message = "An error occurred:  No file was downloaded." };
+                    ErrorOccurred(this, error);
                     return;
                 }
                 // Anything under 5000 bytes is reported as empty instead of being unzipped.
                 if (new FileInfo(files[0]).Length < 5000)
                 {
                     DeleteTempFolders();
-                    var rs2 = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
-                    Erroroccurred(this, rs2);
+                    var error = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
+                    ErrorOccurred(this, error);
                     return;
                 }
                 // Extract
@@ -175,8 +175,8 @@ namespace PelvaZa.DataTools
                 if (dataFiles.Length == 0)
                 {
                     DeleteTempFolders();
-                    var rs3 = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
-                    Erroroccurred(this, rs3);
+                    var error = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
+                    ErrorOccurred(this, error);
                     return;
                 }
                 // The cursor is restored on both the success path and the catch path below.
@@ -202,7 +202,7 @@ namespace PelvaZa.DataTools
                             var r = new FreqRecord();
                             if (UseDefaults)
                             {
-                                Common.Common.GetUserDefaults(ref r);
+                                Common.GetUserDefaults(ref r);
                             }
 
                             var f = freq * 1000000;
@@ -216,7 +216,7 @@ namespace PelvaZa.DataTools
                                 r.Service = "Broadcast";
                             if (string.IsNullOrEmpty(r.Mode))
                                 r.Mode = "WFM";
-                            var modeRow = Common.Common.GetRadioModeSettings(r.Mode);
+                            var modeRow = Common.GetRadioModeSettings(r.Mode);
                             if (r.FilterBandwidth == 0)
                                 r.FilterBandwidth = Convert.ToInt32(modeRow["Bandwidth"]);
                             if (r.FilterOrder == 0)
@@ -238,7 +238,7 @@ namespace PelvaZa.DataTools
                             {
                                 r.Notes = r.Notes + "PS= " + cols[8].Trim() + ".  ";
                             }
-                            r.Date = DateTime.Today.ToString(Common.Common.DateSaveFormat, CultureInfo.InvariantCulture);
+                            r.Date = DateTime.Today.ToString(Common.DateSaveFormat, CultureInfo.InvariantCulture);
                             if (!string.IsNullOrEmpty(cols[3].Trim()))
                             {
                                 // Columns 3 and 4 are joined with two spaces, so "A" and "B" give
@@ -264,16 +264,16 @@ namespace PelvaZa.DataTools
                                 r.Long = cols[11].Trim();
                             }
                             r.Source = "FMLIST";
-                            // BadChar1 is stripped wherever it appears, and then trailing
+                            // BadChar is stripped wherever it appears, and then trailing
                             // whitespace is trimmed.
-                            if (r.Description.Contains(Common.Common.BadChar1))
+                            if (r.Description.Contains(Common.BadChar))
                             {
-                                r.Description = r.Description.Replace(Common.Common.BadChar1, string.Empty).TrimEnd() ;
+                                r.Description = r.Description.Replace(Common.BadChar, string.Empty).TrimEnd() ;
                             }
 
-                            if (r.City.Contains(Common.Common.BadChar1))
+                            if (r.City.Contains(Common.BadChar))
                             {
-                                r.City = r.City.Replace(Common.Common.BadChar1, string.Empty).TrimEnd();
+                                r.City = r.City.Replace(Common.BadChar, string.Empty).TrimEnd();
                             }
                             data.Add(r);
                         }
@@ -286,13 +286,13 @@ namespace PelvaZa.DataTools
                 Cursor.Current = Cursors.Default;
                 if (data.Count == 0)
                 {
-                    var rslt3 = new ErrorEventArgs { Message = "No data was downloaded.  Check the URL for correctness or try again later." };
-                    Erroroccurred(this, rslt3);
+                    var error = new ErrorEventArgs { Message = "No data was downloaded.  Check the URL for correctness or try again later." };
+                    ErrorOccurred(this, error);
                 }
                 else
                 {
-                    var rslt = new CompleteEventArgs { Data = data };
-                    DownloadComplete?.Invoke(this, rslt);
+                    var complete = new CompleteEventArgs { Data = data };
+                    DownloadComplete?.Invoke(this, complete);
                 }
             }
             catch (Exception ex)
@@ -356,12 +356,12 @@ namespace PelvaZa.DataTools
             DownloadProgress?.Invoke(this, e);
         }
 
-        private void Erroroccurred(object sender, ErrorEventArgs e)
+        private void ErrorOccurred(object sender, ErrorEventArgs e)
         {
             Error?.Invoke(this, e);
         }
 
-        private void Timeoutoccurred(object sender, TimeoutEventArgs e)
+        private void TimeoutOccurred(object sender, TimeoutEventArgs e)
         {
             Timeout?.Invoke(this, e);
         }

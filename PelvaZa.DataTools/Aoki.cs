@@ -10,8 +10,6 @@ using System.Windows.Forms;
 
 namespace PelvaZa.DataTools
 {
-    using Common = PelvaZa.Common.Common;
-
     /// <summary>
     /// Downloads a zipped fixed-width schedule, unzips it into a temporary folder and turns each
     /// line with a numeric frequency into a FreqRecord. Results and failures reach the caller only

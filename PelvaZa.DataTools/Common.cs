@@ -1,8 +1,9 @@
 using System;
 using System.Data;
 using System.IO;
+using PelvaZa.Common;
 
-namespace PelvaZa.Common
+namespace PelvaZa.DataTools
 {
     /// <summary>
     /// The importers' helpers: temporary folders, the user's defaults for new records, and the
@@ -14,7 +15,7 @@ namespace PelvaZa.Common
         internal const string DateSaveFormat = "s";
 
         /// <summary>What a character the list's encoding cannot show turns into.</summary>
-        internal const string BadChar1 = "\uFFFD";
+        internal const string BadChar = "\uFFFD";
 
         /// <summary>The fields a user may give defaults for, each kept as the setting "ImportDefault" + name.</summary>
         internal static readonly string[] DefaultFields = { "Mode", "Protocol", "Service", "FilterType", "FilterBandwidth", "FilterOrder", "StepSize", "CwShift", "Notes" };

@@ -120,8 +120,8 @@ namespace PelvaZa.DataTools
             if (new FileInfo(_filePath).Length == 0)
             {
                 File.Delete(_filePath);
-                var rslt1 = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
-                Erroroccurred(this, rslt1);
+                var error = new ErrorEventArgs { Message = "An error occurred:  The downloaded file was empty." };
+                ErrorOccurred(this, error);
                 return;
             }
             var data = new List<FreqRecord>();
@@ -144,7 +144,7 @@ namespace PelvaZa.DataTools
                         // defaults left empty or zero.
                         if (UseDefaults)
                         {
-                            Common.Common.GetUserDefaults(ref r);
+                            Common.GetUserDefaults(ref r);
                         }
                         // Scaled by 1000 and truncated by the long cast. For example, 6070.5 gives
                         // 6070500, and 6070.5005 also gives 6070500.
@@ -160,7 +160,7 @@ namespace PelvaZa.DataTools
                             r.Mode = "AM";
                         // Looked up after Mode is settled, so bandwidth, order, step and CW shift
                         // match this record's mode.
-                        var modeRow = Common.Common.GetRadioModeSettings(r.Mode);
+                        var modeRow = Common.GetRadioModeSettings(r.Mode);
                         if (r.FilterBandwidth == 0)
                             r.FilterBandwidth = Convert.ToInt32(modeRow["Bandwidth"]);
                         if (r.FilterOrder == 0)
@@ -179,7 +179,7 @@ namespace PelvaZa.DataTools
                         {
                             r.Target = cols[6];
                         }
-                        r.Date = DateTime.Today.ToString(Common.Common.DateSaveFormat, CultureInfo.InvariantCulture);
+                        r.Date = DateTime.Today.ToString(Common.DateSaveFormat, CultureInfo.InvariantCulture);
                         if (cols[3].Trim().Length > 0)
                         {
                             r.Country = cols[3].Trim();
@@ -218,13 +218,13 @@ namespace PelvaZa.DataTools
             // The file had content, but no line began with a parsable number.
             if (data.Count == 0)
             {
-                var rslt2 = new ErrorEventArgs { Message = "No data was downloaded.  Check the URL for correctness or try again later." };
-                Erroroccurred(this, rslt2);
+                var error = new ErrorEventArgs { Message = "No data was downloaded.  Check the URL for correctness or try again later." };
+                ErrorOccurred(this, error);
                 return;
             }
 
-            var rslt = new CompleteEventArgs { Data = data };
-            DownloadComplete?.Invoke(this, rslt);
+            var complete = new CompleteEventArgs { Data = data };
+            DownloadComplete?.Invoke(this, complete);
         }
 
         private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
@@ -240,7 +240,7 @@ namespace PelvaZa.DataTools
             DownloadProgress?.Invoke(this, e);
         }
 
-        private void Erroroccurred(object sender, ErrorEventArgs e)
+        private void ErrorOccurred(object sender, ErrorEventArgs e)
         {
             Error?.Invoke(this, e);
         }

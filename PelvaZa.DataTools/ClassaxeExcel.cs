@@ -11,8 +11,6 @@ using System.Windows.Forms;
 
 namespace PelvaZa.DataTools
 {
-    using Common = PelvaZa.Common.Common;
-
     /// <summary>
     /// Downloads an HTML page, reads the first table's data rows as trimmed cell text, and maps
     /// each row whose first cell is a decimal to a FreqRecord.
@@ -30,8 +28,7 @@ namespace PelvaZa.DataTools
         {
             try
             {
-                ProgressEventArgs temp = new ProgressEventArgs {ProgressPercentage = _progressPct};
-                ProgressChanged(new object(), temp);
+                ProgressChanged(new object(), new ProgressEventArgs {ProgressPercentage = _progressPct});
 
                 using (HttpClient client = new HttpClient())
                 {
@@ -63,7 +60,7 @@ namespace PelvaZa.DataTools
             catch (Exception ex)
             {
                 var error = new ErrorEventArgs { Message = "An error occurred while attempting to download the data.  The error is:\n\r" + ex.Message };
-                Erroroccurred(this, error);
+                ErrorOccurred(this, error);
             }
         }
 
@@ -297,11 +294,6 @@ namespace PelvaZa.DataTools
         /// GetData calls on the same instance.
         /// </summary>
         private int _progressPct = 5;
-
-        private void Erroroccurred(object sender, ErrorEventArgs e)
-        {
-            Error?.Invoke(this, e);
-        }
 
         #endregion
 

@@ -73,7 +73,7 @@ namespace PelvaZa.DataTools
             {
                 var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
                 var boxes = new Dictionary<string, TextBox>();
-                foreach (var field in Common.Common.DefaultFields)
+                foreach (var field in Common.DefaultFields)
                 {
                     boxes[field] = new TextBox { Name = field, Text = FmsConfig.GetStringSetting("ImportDefault" + field, string.Empty), Width = 180 };
                     table.Controls.Add(new Label { Text = field, AutoSize = true });
