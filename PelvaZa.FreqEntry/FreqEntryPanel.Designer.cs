@@ -18,10 +18,10 @@ namespace PelvaZa.FreqEntry
         void InitializeComponent()
         {
             frequencyNumericUpDown = new System.Windows.Forms.NumericUpDown();
-            label2 = new System.Windows.Forms.Label();
+            frequencyLabel = new System.Windows.Forms.Label();
             centerFreqNumericUpDown = new System.Windows.Forms.NumericUpDown();
-            label9 = new System.Windows.Forms.Label();
-            label1 = new System.Windows.Forms.Label();
+            centerLabel = new System.Windows.Forms.Label();
+            instructionLabel = new System.Windows.Forms.Label();
             setFreqs = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)frequencyNumericUpDown).BeginInit();
             ((System.ComponentModel.ISupportInitialize)centerFreqNumericUpDown).BeginInit();
@@ -43,15 +43,15 @@ namespace PelvaZa.FreqEntry
             frequencyNumericUpDown.ThousandsSeparator = true;
             frequencyNumericUpDown.Enter += FrequencyNumericUpDownEnter;
             // 
-            // label2
+            // frequencyLabel
             // 
-            label2.Location = new System.Drawing.Point(16, 109);
-            label2.Margin = new System.Windows.Forms.Padding(0);
-            label2.Name = "label2";
-            label2.Size = new System.Drawing.Size(77, 20);
-            label2.TabIndex = 3;
-            label2.Text = "Frequency";
-            label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            frequencyLabel.Location = new System.Drawing.Point(16, 109);
+            frequencyLabel.Margin = new System.Windows.Forms.Padding(0);
+            frequencyLabel.Name = "frequencyLabel";
+            frequencyLabel.Size = new System.Drawing.Size(77, 20);
+            frequencyLabel.TabIndex = 3;
+            frequencyLabel.Text = "Frequency";
+            frequencyLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // centerFreqNumericUpDown
             // 
@@ -67,24 +67,24 @@ namespace PelvaZa.FreqEntry
             centerFreqNumericUpDown.ThousandsSeparator = true;
             centerFreqNumericUpDown.Enter += CenterFreqNumericUpDownEnter;
             // 
-            // label9
+            // centerLabel
             // 
-            label9.Location = new System.Drawing.Point(16, 66);
-            label9.Margin = new System.Windows.Forms.Padding(0);
-            label9.Name = "label9";
-            label9.Size = new System.Drawing.Size(59, 20);
-            label9.TabIndex = 1;
-            label9.Text = "Center";
-            label9.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            centerLabel.Location = new System.Drawing.Point(16, 66);
+            centerLabel.Margin = new System.Windows.Forms.Padding(0);
+            centerLabel.Name = "centerLabel";
+            centerLabel.Size = new System.Drawing.Size(59, 20);
+            centerLabel.TabIndex = 1;
+            centerLabel.Text = "Center";
+            centerLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // label1
+            // instructionLabel
             // 
-            label1.Location = new System.Drawing.Point(49, 11);
-            label1.Name = "label1";
-            label1.Size = new System.Drawing.Size(179, 40);
-            label1.TabIndex = 0;
-            label1.Text = "Enter frequencies in Hertz without separators";
-            label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            instructionLabel.Location = new System.Drawing.Point(49, 11);
+            instructionLabel.Name = "instructionLabel";
+            instructionLabel.Size = new System.Drawing.Size(179, 40);
+            instructionLabel.TabIndex = 0;
+            instructionLabel.Text = "Enter frequencies in Hertz without separators";
+            instructionLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // setFreqs
             // 
@@ -103,11 +103,11 @@ namespace PelvaZa.FreqEntry
             AutoScaleDimensions = new System.Drawing.SizeF(8F, 20F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             Controls.Add(setFreqs);
-            Controls.Add(label1);
+            Controls.Add(instructionLabel);
             Controls.Add(frequencyNumericUpDown);
-            Controls.Add(label2);
+            Controls.Add(frequencyLabel);
             Controls.Add(centerFreqNumericUpDown);
-            Controls.Add(label9);
+            Controls.Add(centerLabel);
             Margin = new System.Windows.Forms.Padding(0);
             Name = "FreqEntryPanel";
             Size = new System.Drawing.Size(293, 220);
@@ -119,10 +119,10 @@ namespace PelvaZa.FreqEntry
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.NumericUpDown frequencyNumericUpDown;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label frequencyLabel;
         private System.Windows.Forms.NumericUpDown centerFreqNumericUpDown;
-        private System.Windows.Forms.Label label9;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label centerLabel;
+        private System.Windows.Forms.Label instructionLabel;
         private System.Windows.Forms.Button setFreqs;
     }
 }

@@ -17,7 +17,7 @@ namespace PelvaZa.FreqEntry
         /// <summary>
         /// Checks whether the plugin GUI has been created
         /// </summary>
-        public bool IsActive => (this._freqEntryPanel != null);
+        public bool IsActive => _freqEntryPanel != null;
 
         /// <summary>
         /// Creates the GUI panel if it does not exist yet

@@ -22,9 +22,9 @@ namespace PelvaZa.FreqEntry
         {
             get
             {
-                CreateParams paraMs = base.CreateParams;
-                paraMs.ExStyle |= 0x02000000;
-                return paraMs;
+                CreateParams createParams = base.CreateParams;
+                createParams.ExStyle |= 0x02000000;
+                return createParams;
             }
         }
 
@@ -177,7 +177,7 @@ namespace PelvaZa.FreqEntry
             }
             // Moves focus off the boxes, so re-entering a box fires Enter and selects its text
             // again.
-            label1.Focus();
+            instructionLabel.Focus();
         }
     }
 }
