@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Text;
@@ -69,8 +68,6 @@ namespace PelvaZa.ScannerDecisions
             lv.DrawItem += LvDrawItem;
             lv.DrawSubItem += LvDrawSubItem;
 
-            Disposed += ScanDecisionsPlugin_Disposed;
-
             _controlInterface = control;
             _controlInterface.PropertyChanged += ControlPropertyChanged;
 
@@ -116,10 +113,6 @@ namespace PelvaZa.ScannerDecisions
             }
         }
 
-        private static void ScanDecisionsPlugin_Disposed(object sender, EventArgs e)
-        {
-        }
-
         private void UpdateListBox(object sender, DecisionEventArgs e)
         {
             // The scanner decides on a background task; the list is changed on its own thread.
@@ -147,9 +140,9 @@ namespace PelvaZa.ScannerDecisions
                 {
                     // The scanner plugin is found by its exact display name, so the name must
                     // match the string the scanner reports.
-                    if (!(plugin.DisplayName == "ᶠᵐˢ Frequency Manager+Scanner")) { continue; }
-                    var frqMgrPanel = (FreqMgrPanel)plugin.Gui;
-                    frqMgrPanel.DecisionEvent += UpdateListBox;
+                    if (plugin.DisplayName != "ᶠᵐˢ Frequency Manager+Scanner") { continue; }
+                    var freqMgrPanel = (FreqMgrPanel)plugin.Gui;
+                    freqMgrPanel.DecisionEvent += UpdateListBox;
                     // Rows added before the subscription are cleared once the panel is hooked to
                     // the scanner.
                     Clear();
@@ -177,11 +170,11 @@ namespace PelvaZa.ScannerDecisions
             if (lv.Items.Count <= 0) { return; }
             string moveBuffer = string.Empty;
             var sb = new StringBuilder();
-            foreach (ListViewItem itm in lv.Items)
+            foreach (ListViewItem item in lv.Items)
             {
                 // Every row carries a Tag of "divider" or "data"; a row with any other tag would
                 // repeat the previous line's text.
-                switch (itm.Tag.ToString())
+                switch (item.Tag.ToString())
                 {
                     case "divider":
                         moveBuffer = new string('—', 80);
@@ -189,7 +182,7 @@ namespace PelvaZa.ScannerDecisions
                     case "data":
                         // Each data line is padded or cut to exactly 80 characters, matching the
                         // width of the divider line.
-                        moveBuffer = itm.Text.PadRight(80).Substring(0, 80);
+                        moveBuffer = item.Text.PadRight(80).Substring(0, 80);
                         break;
                 }
                 sb.AppendLine(moveBuffer);
@@ -197,10 +190,10 @@ namespace PelvaZa.ScannerDecisions
             try
             {
                 Clipboard.SetText(sb.ToString());
-                var snd = (Control)sender;
+                var button = (Control)sender;
                 // The tooltip is placed just to the right of the copy button and stays for two
                 // seconds.
-                _copyResult.Show("Copied OK", this, new Point(snd.Left + snd.Width + 5, listPanel.Height - 3), 2000);
+                _copyResult.Show("Copied OK", this, new Point(button.Left + button.Width + 5, listPanel.Height - 3), 2000);
             }
             catch
             {
