@@ -1,6 +1,4 @@
 using System;
-using System.Windows.Forms.DataVisualization.Charting;
-using System.Data.SQLite;
 
 namespace PelvaZa.ScannerMetrics
 {
@@ -13,17 +11,17 @@ namespace PelvaZa.ScannerMetrics
                 {
                     // Parts after the second are ignored, so "3,4,5" gives {3, 4}.
                     string[] entities = dataPair.Split(',');
-                    int[] myInt = new int[2];
-                    myInt[0] = int.Parse(entities[0]);
-                    myInt[1] = int.Parse(entities[1]);
-                    return myInt;
+                    int[] values = new int[2];
+                    values[0] = int.Parse(entities[0]);
+                    values[1] = int.Parse(entities[1]);
+                    return values;
 
                 }
                 catch (Exception)
                 {
                     // Null input, fewer than two parts, non-numeric text or values beyond int
                     // range all return null here.
-                    return (null);
+                    return null;
                 }
            
         }

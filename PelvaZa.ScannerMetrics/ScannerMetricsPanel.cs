@@ -46,7 +46,7 @@ namespace PelvaZa.ScannerMetrics
         /// </summary>
         private readonly Timer _queueTimer = new() { Enabled = false, AutoReset = false, Interval = 5000 };
 
-        private Icon _pfIcon;
+        private Icon _parentFormIcon;
 
         private DateTime _sessionStartDateTime;
 
@@ -65,7 +65,7 @@ namespace PelvaZa.ScannerMetrics
 
         private GroupBox groupMetrics;
 
-        private Label label1;
+        private Label queueDepthLabel;
 
         private Button recordButton;
 
@@ -73,7 +73,7 @@ namespace PelvaZa.ScannerMetrics
 
         private GroupBox groupReports;
 
-        private Label label2;
+        private Label reportLabel;
 
         private Button reportButton;
 
@@ -83,7 +83,7 @@ namespace PelvaZa.ScannerMetrics
 
         private Label nbrProcessed;
 
-        private Label label3;
+        private Label nbrProcessedLabel;
 
         private BorderedComboBox reportDropDown;
 
@@ -105,12 +105,12 @@ namespace PelvaZa.ScannerMetrics
                 // Clicks on these controls move focus to the panel itself.
                 groupMetrics.Click += ForceFocus;
                 recordButton.Click += ForceFocus;
-                label1.Click += ForceFocus;
+                queueDepthLabel.Click += ForceFocus;
                 queueDepth.Click += ForceFocus;
-                label3.Click += ForceFocus;
+                nbrProcessedLabel.Click += ForceFocus;
                 nbrProcessed.Click += ForceFocus;
                 groupReports.Click += ForceFocus;
-                label2.Click += ForceFocus;
+                reportLabel.Click += ForceFocus;
                 reportButton.Click += ForceFocus;
                 groupUtilities.Click += ForceFocus;
                 deleteButton.Click += ForceFocus;
@@ -182,12 +182,12 @@ namespace PelvaZa.ScannerMetrics
         {
             groupMetrics = new GroupBox();
             nbrProcessed = new Label();
-            label3 = new Label();
-            label1 = new Label();
+            nbrProcessedLabel = new Label();
+            queueDepthLabel = new Label();
             recordButton = new Button();
             queueDepth = new Label();
             groupReports = new GroupBox();
-            label2 = new Label();
+            reportLabel = new Label();
             reportDropDown = new BorderedComboBox();
             reportButton = new Button();
             groupUtilities = new GroupBox();
@@ -200,8 +200,8 @@ namespace PelvaZa.ScannerMetrics
             // groupMetrics
             //
             groupMetrics.Controls.Add(nbrProcessed);
-            groupMetrics.Controls.Add(label3);
-            groupMetrics.Controls.Add(label1);
+            groupMetrics.Controls.Add(nbrProcessedLabel);
+            groupMetrics.Controls.Add(queueDepthLabel);
             groupMetrics.Controls.Add(recordButton);
             groupMetrics.Controls.Add(queueDepth);
             groupMetrics.Location = new Point(5, 6);
@@ -223,26 +223,26 @@ namespace PelvaZa.ScannerMetrics
             nbrProcessed.Text = "0";
             nbrProcessed.TextAlign = ContentAlignment.MiddleLeft;
             //
-            // label3
+            // nbrProcessedLabel
             //
-            label3.AutoSize = true;
-            label3.Location = new Point(15, 120);
-            label3.Margin = new Padding(4, 0, 4, 0);
-            label3.Name = "label3";
-            label3.Size = new Size(155, 20);
-            label3.TabIndex = 11;
-            label3.Text = "Processed this Session";
-            label3.TextAlign = ContentAlignment.MiddleLeft;
+            nbrProcessedLabel.AutoSize = true;
+            nbrProcessedLabel.Location = new Point(15, 120);
+            nbrProcessedLabel.Margin = new Padding(4, 0, 4, 0);
+            nbrProcessedLabel.Name = "nbrProcessedLabel";
+            nbrProcessedLabel.Size = new Size(155, 20);
+            nbrProcessedLabel.TabIndex = 11;
+            nbrProcessedLabel.Text = "Processed this Session";
+            nbrProcessedLabel.TextAlign = ContentAlignment.MiddleLeft;
             //
-            // label1
+            // queueDepthLabel
             //
-            label1.Location = new Point(15, 94);
-            label1.Margin = new Padding(0);
-            label1.Name = "label1";
-            label1.Size = new Size(191, 20);
-            label1.TabIndex = 1;
-            label1.Text = "Records Waiting to Process";
-            label1.TextAlign = ContentAlignment.MiddleLeft;
+            queueDepthLabel.Location = new Point(15, 94);
+            queueDepthLabel.Margin = new Padding(0);
+            queueDepthLabel.Name = "queueDepthLabel";
+            queueDepthLabel.Size = new Size(191, 20);
+            queueDepthLabel.TabIndex = 1;
+            queueDepthLabel.Text = "Records Waiting to Process";
+            queueDepthLabel.TextAlign = ContentAlignment.MiddleLeft;
             //
             // recordButton
             //
@@ -270,7 +270,7 @@ namespace PelvaZa.ScannerMetrics
             //
             // groupReports
             //
-            groupReports.Controls.Add(label2);
+            groupReports.Controls.Add(reportLabel);
             groupReports.Controls.Add(reportDropDown);
             groupReports.Controls.Add(reportButton);
             groupReports.Location = new Point(5, 177);
@@ -282,16 +282,16 @@ namespace PelvaZa.ScannerMetrics
             groupReports.TabStop = false;
             groupReports.Text = "Report Metrics";
             //
-            // label2
+            // reportLabel
             //
-            label2.AutoSize = true;
-            label2.FlatStyle = FlatStyle.Flat;
-            label2.Location = new Point(8, 31);
-            label2.Margin = new Padding(4, 0, 4, 0);
-            label2.Name = "label2";
-            label2.Size = new Size(109, 20);
-            label2.TabIndex = 0;
-            label2.Text = "Select a report:";
+            reportLabel.AutoSize = true;
+            reportLabel.FlatStyle = FlatStyle.Flat;
+            reportLabel.Location = new Point(8, 31);
+            reportLabel.Margin = new Padding(4, 0, 4, 0);
+            reportLabel.Name = "reportLabel";
+            reportLabel.Size = new Size(109, 20);
+            reportLabel.TabIndex = 0;
+            reportLabel.Text = "Select a report:";
             //
             // reportDropDown
             //
@@ -375,7 +375,7 @@ namespace PelvaZa.ScannerMetrics
             // them again and "Delete All Data" disables them.
             if (tbl.Rows[0]["Count"].ToString() == "0") groupReports.Enabled = false;
 
-            _pfIcon = ParentForm.Icon;
+            _parentFormIcon = ParentForm.Icon;
 
             // Here comes the major, attractive part!
             Shared.ChangeUserControlColors(this, _currThemeName);
@@ -472,8 +472,7 @@ namespace PelvaZa.ScannerMetrics
                     // Rebuilding the TimeSpan from its parts drops ticks below a millisecond, so
                     // 7.0126789 s is stored as 7.012.
                     var secs = new TimeSpan(receptionTime.Days, receptionTime.Hours, receptionTime.Minutes, receptionTime.Seconds, receptionTime.Milliseconds);
-                    var secs2 = secs.TotalSeconds;
-                    Common.Cmd.Parameters.AddWithValue("@seconds", Convert.ToDecimal(secs2));
+                    Common.Cmd.Parameters.AddWithValue("@seconds", Convert.ToDecimal(secs.TotalSeconds));
                     Common.Cmd.ExecuteNonQuery();
 
                     // Once a row has been written there is data to report on.
@@ -558,19 +557,19 @@ namespace PelvaZa.ScannerMetrics
 
                     Common.Conn ??= Common.GetSqlConnection();
                     Common.Conn.Open();
-                    using var conn = Common.Conn.BeginTransaction();
+                    using var transaction = Common.Conn.BeginTransaction();
                     try
                     {
                         Common.Cmd = new SQLiteCommand("create table Data (Id INTEGER PRIMARY KEY AUTOINCREMENT, Frequency TEXT, Start TEXT, End TEXT, Seconds NUMERIC)", Common.Conn);
                         Common.Cmd.ExecuteNonQuery();
-                        conn.Commit();
+                        transaction.Commit();
                     }
                     catch (Exception)
                     {
                         // On failure the transaction is rolled back, any file left behind is
                         // removed, and the exception is rethrown to the outer handler, which
                         // reports it.
-                        conn.Rollback();
+                        transaction.Rollback();
                         // ReSharper disable once InvertIf
                         if (File.Exists(filePath))
                         {
@@ -732,11 +731,11 @@ namespace PelvaZa.ScannerMetrics
             // lists must change together.
             switch (reportDropDown.SelectedIndex)
             {
-                case 0: f = new Reports(_pfIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Count);
+                case 0: f = new Reports(_parentFormIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Count);
                     break;
-                case 1: f = new Reports(_pfIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Duration);
+                case 1: f = new Reports(_parentFormIcon, _sessionStartDateTime, _controlInterface, Common.Reports.Duration);
                     break;
-                case 2: f = new ReportBusiestTimesForFreq(_pfIcon);
+                case 2: f = new ReportBusiestTimesForFreq(_parentFormIcon);
                     break;
             }
 

@@ -29,10 +29,6 @@ namespace PelvaZa.ScannerMetrics
 
         static Common()
         {
-            Cmd = null;
-            ReadOnlyCmd = null;
-            Da = null;
-
             NumericFormat = "N0";
             // Sizes are in pixels, so chart text keeps its size whatever the screen DPI.
             ChartTitleFont = new Font("Arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
