@@ -39,7 +39,7 @@ namespace PelvaZa.Scheduler
         {
             try
             {
-                ParentForm.Closing += Mf_Closing;
+                ParentForm.Closing += ParentFormClosing;
                 labelNextEvent.Text = string.Empty;
                 labelNextEventDate.Text = string.Empty;
                 labelSelectedSched.Text = string.Empty;
@@ -61,7 +61,7 @@ namespace PelvaZa.Scheduler
             }
         }
 
-        private void Mf_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void ParentFormClosing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (_started)
             {

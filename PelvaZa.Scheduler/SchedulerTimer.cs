@@ -28,7 +28,7 @@ public class SchedulerTimer : IDisposable
     private int _eventCount;
     private Timer _eventTimer;
     private string _scheduleName;
-    private DataRow _se;
+    private DataRow _scheduledEvent;
     private DateTime _targetDateTime;
     private float _saveTuningLimit;
     private TuningStyle _saveTuningStyle;
@@ -62,7 +62,7 @@ public class SchedulerTimer : IDisposable
     /// Rows must already be in ascending start-time order unless IgnoreDates is set. Skipping past
     /// events stops at the first future row.
     /// </summary>
-    public bool Start(DataTable ev, string scheduleName)
+    public bool Start(DataTable events, string scheduleName)
     {
         try
         {
@@ -75,7 +75,7 @@ public class SchedulerTimer : IDisposable
                 Utilities.Logger(_fileTarget, null, $"Ignore Dates = {IgnoreDates}");
             }
 
-            _eventCount = ev.Rows.Count;
+            _eventCount = events.Rows.Count;
             if (_eventCount > 0)
             {
                 // if we are ignoring dates, move each event to today or tomorrow
@@ -85,57 +85,57 @@ public class SchedulerTimer : IDisposable
                     var tomorrow = now.AddDays(1);
                     for (var x = 0; x <= _eventCount - 1; x++)
                     {
-                        var d = Convert.ToDateTime(ev.Rows[x].ItemArray[0]);
-                        var tsd = d.TimeOfDay;
-                        DateTime d2;
+                        var eventDateTime = Convert.ToDateTime(events.Rows[x].ItemArray[0]);
+                        var timeOfDay = eventDateTime.TimeOfDay;
+                        DateTime nextStart;
 
                         var dtNow = DateTime.Now;
                         // The current time is cut to whole minutes. At 14:30:45 an event at 14:30
                         // stays today, and one at 09:00 moves to tomorrow.
-                        var t = Convert.ToDateTime(dtNow.ToString("HH:mm"));
-                        if (tsd >= t.TimeOfDay)
-                            d2 = new DateTime(now.Year, now.Month, now.Day, d.Hour, d.Minute, 0);
+                        var nowMinute = Convert.ToDateTime(dtNow.ToString("HH:mm"));
+                        if (timeOfDay >= nowMinute.TimeOfDay)
+                            nextStart = new DateTime(now.Year, now.Month, now.Day, eventDateTime.Hour, eventDateTime.Minute, 0);
                         else
-                            d2 = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, d.Hour, d.Minute, 0);
+                            nextStart = new DateTime(tomorrow.Year, tomorrow.Month, tomorrow.Day, eventDateTime.Hour, eventDateTime.Minute, 0);
 
                         // This fixed-width format keeps string order the same as time order, so
                         // the sort below is chronological even if the column holds text.
-                        ev.Rows[x]["StartDateTime"] = $"{d2:yyyy-MM-dd HH:mm:00}";
-                        ev.AcceptChanges();
+                        events.Rows[x]["StartDateTime"] = $"{nextStart:yyyy-MM-dd HH:mm:00}";
+                        events.AcceptChanges();
                     }
 
                     // re-sort the dataset
-                    var dv = ev.DefaultView;
+                    var dv = events.DefaultView;
                     dv.Sort = "StartDateTime";
                     // ToTable returns a new, sorted table, and that table, not the caller's,
                     // becomes _events. Every row now lies in the current minute or later, so none
                     // is skipped.
-                    ev = dv.ToTable();
+                    events = dv.ToTable();
 
                     i = 0;
                 }
                 else
                 {
-                    var sd = Convert.ToDateTime(ev.Rows[0].ItemArray[0]);
+                    var startDateTime = Convert.ToDateTime(events.Rows[0].ItemArray[0]);
                     do
                     {
-                        if (sd < DateTime.Now)
+                        if (startDateTime < DateTime.Now)
                         {
-                            var smg = $"{sd.ToShortDateString()} {sd:HH:mm}";
+                            var when = $"{startDateTime.ToShortDateString()} {startDateTime:HH:mm}";
                             if (LogActivities)
-                                Utilities.Logger(_fileTarget, null, "Skipped Scheduled Time " + smg + " because it is in the past");
+                                Utilities.Logger(_fileTarget, null, "Skipped Scheduled Time " + when + " because it is in the past");
                             i++;
-                            // After the last row is skipped, Rows[i] throws. sd keeps its past
+                            // After the last row is skipped, Rows[i] throws. startDateTime keeps its past
                             // value and the loop then ends on the count check.
                             try
                             {
-                                sd = Convert.ToDateTime(ev.Rows[i].ItemArray[0]);
+                                startDateTime = Convert.ToDateTime(events.Rows[i].ItemArray[0]);
                             }
                             catch (Exception)
                             {
                             }
                         }
-                    } while (sd < DateTime.Now && i < _eventCount);
+                    } while (startDateTime < DateTime.Now && i < _eventCount);
 
                     // every event is in the past?  Not a time machine!
                     if (i == _eventCount)
@@ -145,61 +145,61 @@ public class SchedulerTimer : IDisposable
                         if (OnUpdateStatus == null)
                             return false;
 
-                        var s = new StatusEventFiredArgs
+                        var status = new StatusEventFiredArgs
                         {
                             Frequency = 0,
                             Status = Utilities.StatusCodes.AllDataInPast,
                             Message = IsNotATimeMachine
                         };
-                        OnUpdateStatus(this, s);
+                        OnUpdateStatus(this, status);
                         return false;
                     }
                 }
 
-                _events = ev;
-                _se = ev.Rows[i];
+                _events = events;
+                _scheduledEvent = events.Rows[i];
                 _counter = i;
-                _targetDateTime = Convert.ToDateTime(_se.ItemArray[0]);
+                _targetDateTime = Convert.ToDateTime(_scheduledEvent.ItemArray[0]);
 
                 if (OnNextEventStatus != null)
                 {
-                    var freq = Convert.ToInt64(_se.ItemArray[1]);
+                    var freq = Convert.ToInt64(_scheduledEvent.ItemArray[1]);
                     var e = new NextEventFiredArgs(new ScheduleEvent
                         { StartDateTime = _targetDateTime, Frequency = freq });
                     OnNextEventStatus(this, e);
                 }
 
                 var autoEvent = new AutoResetEvent(false);
-                var stateTimer = new TimerCallback(TimerProc);
+                var timerCallback = new TimerCallback(TimerProc);
                 // The first check runs after one second and then every second, so an event fires
                 // up to about a second after its start time. The callbacks run on thread-pool
                 // threads.
-                _eventTimer = new Timer(stateTimer, autoEvent, 1000, 1000);
+                _eventTimer = new Timer(timerCallback, autoEvent, 1000, 1000);
             }
             else
             {
-                var m = "Schedule " + _scheduleName + " contains no events.";
+                var message = "Schedule " + _scheduleName + " contains no events.";
                 if (LogActivities)
-                    Utilities.Logger(_fileTarget, null, m);
+                    Utilities.Logger(_fileTarget, null, message);
                 if (OnUpdateStatus == null)
                     return false;
 
-                var s = new StatusEventFiredArgs
+                var status = new StatusEventFiredArgs
                 {
                     Frequency = 0,
                     Status = Utilities.StatusCodes.Error,
-                    Message = m
+                    Message = message
                 };
-                OnUpdateStatus(this, s);
+                OnUpdateStatus(this, status);
                 return false;
             }
         }
-        catch (Exception exp)
+        catch (Exception ex)
         {
-            var o = new StatusEventFiredArgs { Frequency = 0, Status = Utilities.StatusCodes.Error };
-            var m = "An error occurred.  The error was: \n\r" + exp.Message + "\n\r" + exp.StackTrace.Trim();
-            o.Message = m;
-            OnUpdateStatus?.Invoke(this, o);
+            var status = new StatusEventFiredArgs { Frequency = 0, Status = Utilities.StatusCodes.Error };
+            var message = "An error occurred.  The error was: \n\r" + ex.Message + "\n\r" + ex.StackTrace.Trim();
+            status.Message = message;
+            OnUpdateStatus?.Invoke(this, status);
             return false;
         }
 
@@ -217,19 +217,19 @@ public class SchedulerTimer : IDisposable
             // _stopRequested.
             _eventTimer?.Change(-1, -1);
             _stopRequested = true;
-            var t = "Schedule " + _scheduleName + " ended";
+            var message = "Schedule " + _scheduleName + " ended";
             if (LogActivities)
-                Utilities.Logger(_fileTarget, null, t);
+                Utilities.Logger(_fileTarget, null, message);
             if (OnUpdateStatus != null)
             {
-                var o = new StatusEventFiredArgs
+                var status = new StatusEventFiredArgs
                 {
                     Frequency = 0,
                     Status = Utilities.StatusCodes.Ended,
-                    Message = t
+                    Message = message
                 };
 
-                OnUpdateStatus(this, o);
+                OnUpdateStatus(this, status);
             }
 
             // Logging stays off from here on, so the catch below logs nothing.
@@ -242,21 +242,21 @@ public class SchedulerTimer : IDisposable
                 _controlInterface.TuningLimit = _saveTuningLimit;
             }
         }
-        catch (Exception exp)
+        catch (Exception ex)
         {
-            var m = "An error occurred.  The error was: \n\r" + exp.Message + "\n\r" + exp.StackTrace.Trim();
+            var message = "An error occurred.  The error was: \n\r" + ex.Message + "\n\r" + ex.StackTrace.Trim();
             if (LogActivities)
-                Utilities.Logger(_fileTarget, "ERROR", m);
+                Utilities.Logger(_fileTarget, "ERROR", message);
             if (OnUpdateStatus != null)
             {
-                var o = new StatusEventFiredArgs
+                var status = new StatusEventFiredArgs
                 {
                     Frequency = 0,
                     Status = Utilities.StatusCodes.Error,
-                    Message = m
+                    Message = message
                 };
 
-                OnUpdateStatus(this, o);
+                OnUpdateStatus(this, status);
             }
         }
     }
@@ -275,7 +275,7 @@ public class SchedulerTimer : IDisposable
             if (_targetDateTime > DateTime.Now)
                 return;
 
-            var ev = Convert.ToInt64(_se.ItemArray[1]);
+            var frequency = Convert.ToInt64(_scheduledEvent.ItemArray[1]);
             // The user's settings are saved before the first event only. Later events would
             // otherwise save this class's own 0.5 and CenterMarker values, and those would be
             // restored instead.
@@ -294,21 +294,21 @@ public class SchedulerTimer : IDisposable
                 _controlInterface.TuningLimit = _saveTuningLimit;
                 return;
             }
-            _controlInterface.SetFrequency(ev, true);
-            var d = _se.ItemArray[2];
+            _controlInterface.SetFrequency(frequency, true);
+            var description = _scheduledEvent.ItemArray[2];
             if (LogActivities)
-                Utilities.Logger(_fileTarget, null, $"Tuned to {ev:N0}  {d}");
+                Utilities.Logger(_fileTarget, null, $"Tuned to {frequency:N0}  {description}");
 
             if (OnUpdateStatus != null)
             {
-                var o = new StatusEventFiredArgs
+                var status = new StatusEventFiredArgs
                 {
-                    Frequency = ev,
+                    Frequency = frequency,
                     Status = Utilities.StatusCodes.Success,
                     Message = string.Empty
                 };
 
-                OnUpdateStatus(this, o);
+                OnUpdateStatus(this, status);
             }
 
             _counter++;
@@ -324,37 +324,37 @@ public class SchedulerTimer : IDisposable
                 if (OnUpdateStatus == null)
                     return;
 
-                var o = new StatusEventFiredArgs
+                var status = new StatusEventFiredArgs
                 {
-                    Frequency = ev,
+                    Frequency = frequency,
                     Status = Utilities.StatusCodes.Ended,
                     Message = string.Empty
                 };
 
-                OnUpdateStatus(this, o);
+                OnUpdateStatus(this, status);
                 return;
             }
 
-            _se = _events.Rows[_counter];
+            _scheduledEvent = _events.Rows[_counter];
             // If this time is also past, for example two rows in the same minute, it fires on the
             // next tick one second later.
-            _targetDateTime = Convert.ToDateTime(_se.ItemArray[0]);
+            _targetDateTime = Convert.ToDateTime(_scheduledEvent.ItemArray[0]);
 
             if (OnNextEventStatus == null)
                 return;
 
-            var freq = Convert.ToInt64(_se.ItemArray[1]);
+            var freq = Convert.ToInt64(_scheduledEvent.ItemArray[1]);
             var e = new NextEventFiredArgs(new ScheduleEvent { StartDateTime = _targetDateTime, Frequency = freq });
             OnNextEventStatus(this, e);
         }
-        catch (Exception exp)
+        catch (Exception ex)
         {
             // The timer keeps running. If tuning failed before _counter moved on, the same event
             // is tried again on the next tick.
-            var o = new StatusEventFiredArgs { Frequency = 0, Status = Utilities.StatusCodes.Error };
-            var m = "An error occurred.  The error was: \n\r" + exp.Message + "\n\r" + exp.StackTrace.Trim();
-            o.Message = m;
-            OnUpdateStatus?.Invoke(this, o);
+            var status = new StatusEventFiredArgs { Frequency = 0, Status = Utilities.StatusCodes.Error };
+            var message = "An error occurred.  The error was: \n\r" + ex.Message + "\n\r" + ex.StackTrace.Trim();
+            status.Message = message;
+            OnUpdateStatus?.Invoke(this, status);
         }
     }
 

@@ -86,7 +86,7 @@ namespace PelvaZa.Scheduler
             {
                 // Hooked on the host form so settings are saved and an unfinished run is logged
                 // when the application shuts down.
-                ParentForm!.Closing += Mf_Closing;
+                ParentForm!.Closing += ParentFormClosing;
 
                 labelNextEvent.Text = string.Empty;
                 labelNextEventDate.Text = string.Empty;
@@ -126,7 +126,7 @@ namespace PelvaZa.Scheduler
             }
         }
 
-        private void Mf_Closing(object? sender, System.ComponentModel.CancelEventArgs e)
+        private void ParentFormClosing(object? sender, System.ComponentModel.CancelEventArgs e)
         {
             // Only warns when a run is active and logging is on. _fileTarget is set whenever
             // _started is true.
@@ -199,7 +199,7 @@ namespace PelvaZa.Scheduler
 
             try
             {
-                using SQLiteConnection conn = Shared.GetSqlConnection(null);
+                using SQLiteConnection conn = Shared.GetSqlConnection();
 
                 // The columns returned here (StartDateTime, Frequency, Description) replace the
                 // placeholder schema. The left join keeps detail rows whose frequency has no Data
@@ -213,7 +213,6 @@ namespace PelvaZa.Scheduler
                 // The old table is disposed and replaced, not cleared, so the filled schema comes
                 // from the query.
                 _freqs?.Dispose();
-                _freqs = null;
                 _freqs = new DataTable();
                 da.Fill(_freqs);
 

@@ -175,7 +175,6 @@ namespace PelvaZa.Scheduler
                             // The previous table is disposed before a fresh one is filled, so rows
                             // from an earlier load are not merged in.
                             _stationTable?.Dispose();
-                            _stationTable = null;
                             _stationTable = new DataTable();
                             da.Fill(_stationTable);
                             using var cmd = new SQLiteCommand($"select Name from Schedules where Id = {_scheduleId}", connection);
@@ -293,10 +292,8 @@ namespace PelvaZa.Scheduler
                         }
                         else
                         {
-                            var s =
-                                "insert into Schedules (name) values (@name)";
                             cmd = new SQLiteCommand(
-                                s,
+                                "insert into Schedules (name) values (@name)",
                                 connection
                             );
                             cmd.Parameters.AddWithValue("@name", scheduleName.Text);
