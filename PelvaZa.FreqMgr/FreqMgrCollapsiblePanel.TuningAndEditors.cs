@@ -181,7 +181,7 @@ namespace PelvaZa.FreqMgr
         /// Key events from the main form are forwarded as WM_SYSKEYDOWN, so they pass the message
         /// filter in ProcessCmdKey.
         /// </summary>
-        private void _mf_KeyDown(object sender, KeyEventArgs e)
+        private void ParentFormKeyDown(object sender, KeyEventArgs e)
         {
             var msg = new Message { Msg = WmSyskeydown };
             ProcessCmdKey(ref msg, e.KeyData);
@@ -536,7 +536,7 @@ namespace PelvaZa.FreqMgr
             {
                 _browseForm = new Browse(_controlInterface.Frequency, this, Modes)
                 {
-                    Icon = _mfIcon,
+                    Icon = _parentFormIcon,
                 };
 
                 _browseForm.FormClosing += BrowseFormFormClosing;
@@ -646,13 +646,13 @@ namespace PelvaZa.FreqMgr
                     cmd.Parameters.AddWithValue("@frequency", _controlInterface.Frequency);
                     cmd.Parameters.AddWithValue("@description", _currDescription);
                     using var da = new SQLiteDataAdapter(cmd);
-                    _ds = new DataSet();
-                    da.Fill(_ds);
+                    _dataSet = new DataSet();
+                    da.Fill(_dataSet);
                 }
-                if (_ds.Tables[0].Rows.Count > 0)
+                if (_dataSet.Tables[0].Rows.Count > 0)
                 {
                     exists = true;
-                    var sr = _ds.Tables[0].Rows[0];
+                    var sr = _dataSet.Tables[0].Rows[0];
                     record.Id = Convert.ToInt32(sr["Id"].ToString());
                     record.Frequency = Convert.ToInt64(sr["Frequency"]);
                     record.Center = Convert.ToInt64(sr["Center"]);
@@ -716,7 +716,7 @@ namespace PelvaZa.FreqMgr
                 record.FilterType = _filterTypes[idx];
                 record.ModesList = Modes;
                 // show edit windows with current info if it exists
-                using var edit = new Edit(record, _filterTypes, idx, GetCurrentMode()) { Icon = _mfIcon };
+                using var edit = new Edit(record, _filterTypes, idx, GetCurrentMode()) { Icon = _parentFormIcon };
                 Shared.ChangeColors(edit.Controls);
                 if (edit.ShowDialog() == DialogResult.OK)
                 {
@@ -769,7 +769,7 @@ namespace PelvaZa.FreqMgr
                 if (_groupForm != null) return;
                 _groupForm = new Groups
                 {
-                    Icon = _mfIcon
+                    Icon = _parentFormIcon
                 };
 
                 _groupForm.GroupsUpdated += GroupFormGroupsUpdated;
@@ -846,7 +846,7 @@ namespace PelvaZa.FreqMgr
                 if (_protocolForm != null) return;
                 _protocolForm = new Protocols
                 {
-                    Icon = _mfIcon
+                    Icon = _parentFormIcon
                 };
                 _protocolForm.RowDeleted += ProtocolDeleted;
                 Shared.ChangeColors(_protocolForm.Controls);
@@ -891,7 +891,7 @@ namespace PelvaZa.FreqMgr
                 if (_serviceForm != null) return;
                 _serviceForm = new Services
                 {
-                    Icon = _mfIcon
+                    Icon = _parentFormIcon
                 };
                 _serviceForm.RowDeleted += ServiceDeleted;
                 Shared.ChangeColors(_serviceForm.Controls);

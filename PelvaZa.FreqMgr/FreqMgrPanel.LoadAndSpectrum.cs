@@ -21,11 +21,11 @@ namespace PelvaZa.FreqMgr
         {
             try
             {
-                _mf = ParentForm;
+                _parentForm = ParentForm;
                 // Hooks the host form's closing so the panel can shut down its timers and worker.
-                _mf.Closing += ParentDisposed;
-                _mf.KeyDown += MfKeyDown;
-                _mfIcon = _mf.Icon;
+                _parentForm.Closing += ParentDisposed;
+                _parentForm.KeyDown += ParentFormKeyDown;
+                _parentFormIcon = _parentForm.Icon;
 
                 GetConfigValues();
                 // Loads the group list first so the saved group name can be selected afterwards by
@@ -69,7 +69,7 @@ namespace PelvaZa.FreqMgr
                 try
                 {
                     // attempt to get the filter list from the main SDR# window
-                    var tmpList = ((ComboBox)_mf.Controls.Find("filterTypeComboBox", true)[0]).Items;
+                    var tmpList = ((ComboBox)_parentForm.Controls.Find("filterTypeComboBox", true)[0]).Items;
                     _filterTypes = tmpList.Cast<object>().Select(i => i.ToString()).ToArray();
                 }
                 catch (Exception)
@@ -85,7 +85,7 @@ namespace PelvaZa.FreqMgr
                     FormatFlags = StringFormatFlags.NoWrap
                 };
                 // Stored as a positive magnitude, so a target of -30 dB becomes 30.
-                _db = (float)Math.Abs(targetDb.Value);
+                _targetDb = (float)Math.Abs(targetDb.Value);
 
                 _isGoodOs = Shared.IsGoodWindowsVersion();
                 _conn = Shared.GetSqlConnection(_freqCurrentDatabase);
@@ -133,9 +133,9 @@ namespace PelvaZa.FreqMgr
 
         private void EditPreferences(object sender, EventArgs e)
         {
-            var ccf = _conn;
+            var oldConn = _conn;
 
-            var tmp = new PreferencesSettings
+            var settings = new PreferencesSettings
             {
                 ScanSlowdownMs = _scanSlowdownMs,
                 ScanHighResolution = _scanHiRes,
@@ -174,58 +174,58 @@ namespace PelvaZa.FreqMgr
                 FreqAllowBulkEditDateChange = _freqAllowBulkEditDateChange
             };
 
-            using (var prefs = new Preferences(tmp))
+            using (var prefs = new Preferences(settings))
             {
                 Shared.ChangeFormColors(prefs, _currThemeName);
                 Shared.ChangeControlColors(prefs, prefs.Controls);
-                prefs.Icon = _mfIcon;
+                prefs.Icon = _parentFormIcon;
                 prefs.StartPosition = FormStartPosition.CenterParent;
 
                 if (prefs.ShowDialog(this) != DialogResult.OK) return;
 
-                tmp = prefs.ConfigData;
-                _freqCurrentDatabase = tmp.FreqCurrentDatabase;
-                _freqFreqDescFontIsBold = tmp.FreqFreqDescFontIsBold;
+                settings = prefs.ConfigData;
+                _freqCurrentDatabase = settings.FreqCurrentDatabase;
+                _freqFreqDescFontIsBold = settings.FreqFreqDescFontIsBold;
                 _descriptionFontWeight = _freqFreqDescFontIsBold ? FontStyle.Bold : FontStyle.Regular;
-                _freqMinSigStrBarPattern = tmp.FreqMinSigStrBarPattern;
-                _freqMinSigStrBarThickness = tmp.FreqMinSigStrBarThickness;
-                _freqMonitorClipboard = tmp.FreqMonitorClipboard;
-                _freqShowMinSigStrBar = tmp.FreqShowMinSigStrBar;
-                _freqShowSignalDesc = tmp.FreqShowSignalDesc;
-                _freqUnidFoundMessage = tmp.FreqUnidFoundMessage;
-                _freqUnidText = tmp.FreqUnidText;
-                _freqUpdateRadioFromDb = tmp.FreqUpdateRadioFromDb;
-                _scanEnableAudioMute = tmp.ScanEnableAudioMute;
-                _scanEnableBenchmark = tmp.ScanEnableBenchmark;
-                _scanEnableWatchdog = tmp.ScanEnableWatchdog;
-                _scanEnableCutoff = tmp.ScanEnableCutoff;
-                _scanFlaggedFreqBackColor = tmp.ScanFlaggedFreqBackcolor;
-                _scanFlaggedFreqForecolor = tmp.ScanFlaggedFreqForecolor;
-                _scanHiRes = tmp.ScanHighResolution;
-                _scanLockedFreqBackcolor = tmp.ScanLockedFreqBackcolor;
-                _scanLockedFreqForecolor = tmp.ScanLockedFreqForecolor;
-                _scanLogNewFreqs = tmp.ScanLogNewFreqs;
-                _scanNormalizeFreqs = tmp.ScanNormalizeFreqs;
-                _scanRadioSettleMs = tmp.ScanRadioSettleMs;
-                _scanSlowdownMs = tmp.ScanSlowdownMs;
-                _scanSnapToStepSize = tmp.ScanSnapToStepSize;
-                _scanUpdateDateTime = tmp.ScanUpdateDateTime;
-                _scanCutoffLockFreqs = tmp.ScanCutoffLockFreqs;
-                _scanWatchdogSkipSeconds = tmp.ScanWatchdogSkipSeconds;
-                _scanCutoffSkipSeconds = tmp.ScanCutoffSkipSeconds;
+                _freqMinSigStrBarPattern = settings.FreqMinSigStrBarPattern;
+                _freqMinSigStrBarThickness = settings.FreqMinSigStrBarThickness;
+                _freqMonitorClipboard = settings.FreqMonitorClipboard;
+                _freqShowMinSigStrBar = settings.FreqShowMinSigStrBar;
+                _freqShowSignalDesc = settings.FreqShowSignalDesc;
+                _freqUnidFoundMessage = settings.FreqUnidFoundMessage;
+                _freqUnidText = settings.FreqUnidText;
+                _freqUpdateRadioFromDb = settings.FreqUpdateRadioFromDb;
+                _scanEnableAudioMute = settings.ScanEnableAudioMute;
+                _scanEnableBenchmark = settings.ScanEnableBenchmark;
+                _scanEnableWatchdog = settings.ScanEnableWatchdog;
+                _scanEnableCutoff = settings.ScanEnableCutoff;
+                _scanFlaggedFreqBackColor = settings.ScanFlaggedFreqBackcolor;
+                _scanFlaggedFreqForecolor = settings.ScanFlaggedFreqForecolor;
+                _scanHiRes = settings.ScanHighResolution;
+                _scanLockedFreqBackcolor = settings.ScanLockedFreqBackcolor;
+                _scanLockedFreqForecolor = settings.ScanLockedFreqForecolor;
+                _scanLogNewFreqs = settings.ScanLogNewFreqs;
+                _scanNormalizeFreqs = settings.ScanNormalizeFreqs;
+                _scanRadioSettleMs = settings.ScanRadioSettleMs;
+                _scanSlowdownMs = settings.ScanSlowdownMs;
+                _scanSnapToStepSize = settings.ScanSnapToStepSize;
+                _scanUpdateDateTime = settings.ScanUpdateDateTime;
+                _scanCutoffLockFreqs = settings.ScanCutoffLockFreqs;
+                _scanWatchdogSkipSeconds = settings.ScanWatchdogSkipSeconds;
+                _scanCutoffSkipSeconds = settings.ScanCutoffSkipSeconds;
 
                 // The chosen description colour is kept here so the brush and pen at the end of
                 // this block are rebuilt from it.
-                var currentDesc = _freqFreqDescColor = tmp.FreqFreqDescColor;
+                var currentDesc = _freqFreqDescColor = settings.FreqFreqDescColor;
 
-                _spectrumFreqInfoLineBrush = new SolidBrush(Color.FromArgb(tmp.FreqInfoLineColor));
-                _spectrumFreqInfoTextBrush = new SolidBrush(Color.FromArgb(tmp.FreqInfoTextColor));
+                _spectrumFreqInfoLineBrush = new SolidBrush(Color.FromArgb(settings.FreqInfoLineColor));
+                _spectrumFreqInfoTextBrush = new SolidBrush(Color.FromArgb(settings.FreqInfoTextColor));
 
-                _spectrumFreqInfoVertPadding = tmp.FreqInfoVertPadding;
-                _freqShowSpectrumInfo = tmp.FreqShowSpectrumInfo;
+                _spectrumFreqInfoVertPadding = settings.FreqInfoVertPadding;
+                _freqShowSpectrumInfo = settings.FreqShowSpectrumInfo;
                 // Rebuilt here so that switching spectrum info on fills the label list immediately.
                 BuildSpectrumFrequencyList();
-                _freqAllowBulkEditDateChange = tmp.FreqAllowBulkEditDateChange;
+                _freqAllowBulkEditDateChange = settings.FreqAllowBulkEditDateChange;
 
                 FmsConfig.SaveSetting("CurrentDatabase", _freqCurrentDatabase);
                 FmsConfig.SaveSetting("FlaggedFreqBackColor", _scanFlaggedFreqBackColor);
@@ -257,8 +257,8 @@ namespace PelvaZa.FreqMgr
                 FmsConfig.SaveSetting("UnidText", _freqUnidText);
                 FmsConfig.SaveSetting("UpdateRadioFromDb", _freqUpdateRadioFromDb);
                 FmsConfig.SaveSetting("FreqSpectrumShowInfo", _freqShowSpectrumInfo);
-                FmsConfig.SaveSetting("FreqSpectrumInfoTextColor", tmp.FreqInfoTextColor);
-                FmsConfig.SaveSetting("FreqSpectrumInfoLineColor", tmp.FreqInfoLineColor);
+                FmsConfig.SaveSetting("FreqSpectrumInfoTextColor", settings.FreqInfoTextColor);
+                FmsConfig.SaveSetting("FreqSpectrumInfoLineColor", settings.FreqInfoLineColor);
                 FmsConfig.SaveSetting("FreqSpectrumInfoVertPadding", _spectrumFreqInfoVertPadding);
                 FmsConfig.SaveSetting("FreqAllowBulkEditDateChange", _freqAllowBulkEditDateChange);
 
@@ -267,7 +267,7 @@ namespace PelvaZa.FreqMgr
                 var newConn = Shared.GetSqlConnection(_freqCurrentDatabase);
                 // The connection strings are compared, not the database names, because
                 // BuildConnectionString above may have changed other parts of the string.
-                if (ccf.ConnectionString != newConn.ConnectionString)
+                if (oldConn.ConnectionString != newConn.ConnectionString)
                 {
                     Cursor = Cursors.WaitCursor;
                     _conn = newConn;
@@ -479,7 +479,7 @@ namespace PelvaZa.FreqMgr
         private void SpectrumAnalyzerMinStrBar(CustomPaintEventArgs e, int gridHeight)
         {
             //draw a line at the set level (useful in determining NFA settings)
-            float targetdbPoint = 30 + gridHeight / (float)_spectrum.DisplayRange * (_db + _controlInterface.FFTOffset) - 1;
+            float targetdbPoint = 30 + gridHeight / (float)_spectrum.DisplayRange * (_targetDb + _controlInterface.FFTOffset) - 1;
 
             //quick exit if line will be off the bottom.
             if (targetdbPoint > 30 + gridHeight)

@@ -131,14 +131,14 @@ namespace PelvaZa.FreqMgr
         private Browse _browseForm;
         internal Edit _editForm;
         private Preferences _prefs;
-        private DataSet _ds;
+        private DataSet _dataSet;
         private FontStyle _descriptionFontWeight;
-        private Form _mf;
+        private Form _parentForm;
         private Groups _groupForm;
-        private Icon _mfIcon;
+        private Icon _parentFormIcon;
         private Pen _sigStrengthBarPen;
         private Protocols _protocolForm;
-        private ScannerStateChangedEventArgs _ssc;
+        private ScannerStateChangedEventArgs _scannerStateChangedEventArgs;
         private Services _serviceForm;
 
         private SolidBrush _descriptionBrush;
@@ -171,7 +171,7 @@ namespace PelvaZa.FreqMgr
         private const int WmClipboardupdate = 797;
         private const int WmKeydown = 256;
         private const int WmSyskeydown = 260;
-        private float _db;
+        private float _targetDb;
         private float _freqMinSigStrBarThickness;
         private int _freqMinSigStrBarPattern;
         private long _hiFreq;
@@ -193,7 +193,7 @@ namespace PelvaZa.FreqMgr
         private bool _freqShowSpectrumInfo;
         private bool _freqAllowBulkEditDateChange;
         internal long CurrFreq;
-        private bool _mmsKeyPressed;
+        private bool _targetDbKeyPressed;
         private bool _scanEnableBenchmark;
         private bool _scanEnableWatchdog;
         private bool _scanEnableCutoff;
@@ -540,12 +540,12 @@ namespace PelvaZa.FreqMgr
         {
             try
             {
-                _mf = ParentForm;
+                _parentForm = ParentForm;
                 // Hooks the host form's closing so the panel can shut down its timers and worker.
-                _mf.Closing += ParentDisposed;
+                _parentForm.Closing += ParentDisposed;
 
-                _mf.KeyDown += _mf_KeyDown;
-                _mfIcon = _mf.Icon;
+                _parentForm.KeyDown += ParentFormKeyDown;
+                _parentFormIcon = _parentForm.Icon;
 
                 GetConfigValues();
                 // Loads the group list first so the saved group name can be selected afterwards by
@@ -595,7 +595,7 @@ namespace PelvaZa.FreqMgr
                 try
                 {
                     // attempt to get the filter list from the main SDR# window
-                    var tmpList = ((ComboBox)_mf.Controls.Find("filterTypeComboBox", true)[0]).Items;
+                    var tmpList = ((ComboBox)_parentForm.Controls.Find("filterTypeComboBox", true)[0]).Items;
                     _filterTypes = new string[tmpList.Count];
 
                     for (var i = 0; i < tmpList.Count; i++)
@@ -623,7 +623,7 @@ namespace PelvaZa.FreqMgr
                     FormatFlags = StringFormatFlags.NoWrap
                 };
                 // Stored as a positive magnitude, so a target of -30 dB becomes 30.
-                _db = (float)Math.Abs(targetDb.Value);
+                _targetDb = (float)Math.Abs(targetDb.Value);
 
                 _isGoodOs = Shared.IsGoodWindowsVersion();
                 // Opens the configured database; the connection is replaced a few lines below.

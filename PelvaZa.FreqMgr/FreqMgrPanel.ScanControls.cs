@@ -206,7 +206,7 @@ namespace PelvaZa.FreqMgr
                     lock (_scanFreqTable)
                     {
                         // An empty group means every member is locked or the group has none; the
-                        // start is fully rolled back and _ds is cleared.
+                        // start is fully rolled back and _dataSet is cleared.
                         if (_scanFreqTable.Rows.Count == 0)
                         {
                             _isScanning = false;
@@ -219,7 +219,7 @@ namespace PelvaZa.FreqMgr
                             MessageBox.Show(@"That group has no frequencies, or has no unlocked frequencies",
                                 @"ᶠᵐˢ Frequency Manager + Scanner Error", MessageBoxButtons.OK,
                                 MessageBoxIcon.Error);
-                            _ds = null;
+                            _dataSet = null;
                             return;
                         }
                     }
@@ -402,8 +402,8 @@ namespace PelvaZa.FreqMgr
         {
             //Tell anyone who is interested that the scanner has started/stopped
             if (ScannerStateChanged == null) return;
-            _ssc = new ScannerStateChangedEventArgs { IsScanning = _scanCanScan };
-            ScannerStateChanged(this, _ssc);
+            _scannerStateChangedEventArgs = new ScannerStateChangedEventArgs { IsScanning = _scanCanScan };
+            ScannerStateChanged(this, _scannerStateChangedEventArgs);
         }
 
         private void AudioMute()
@@ -634,7 +634,7 @@ namespace PelvaZa.FreqMgr
 
         /// <summary>
         /// The target level is kept as a negative dB figure; a positive entry is negated, so 30
-        /// becomes -30 and _db becomes 30.
+        /// becomes -30 and _targetDb becomes 30.
         /// </summary>
         private void FixTargetDb()
         {
@@ -642,7 +642,7 @@ namespace PelvaZa.FreqMgr
             if (targetDb.Value > 0) targetDb.Value = -targetDb.Value;
             if (targetDb.Text == string.Empty) targetDb.Value = 0;
                         
-            _db = (float)Math.Abs(targetDb.Value);
+            _targetDb = (float)Math.Abs(targetDb.Value);
             _scanTargetSigStrength = (float)targetDb.Value;
             FmsConfig.SaveSetting("ScanMinimumDb", targetDb.Value);
             _controlInterface.Perform();
@@ -658,15 +658,15 @@ namespace PelvaZa.FreqMgr
             }
             // A value change that follows a key press is skipped once here; the Leave handler
             // applies the typed value instead.
-            if (_mmsKeyPressed)
+            if (_targetDbKeyPressed)
             {
-                _mmsKeyPressed = false;
+                _targetDbKeyPressed = false;
                 return;
             }
             FixTargetDb();
         }
 
-        private void TargetDbKeyKeyDown(object sender, KeyEventArgs e) => _mmsKeyPressed = true;
+        private void TargetDbKeyKeyDown(object sender, KeyEventArgs e) => _targetDbKeyPressed = true;
 
         private void GroupListSelectedIndexChanged(object sender, EventArgs e)
         {

@@ -220,7 +220,7 @@ namespace PelvaZa.FreqMgr
         }
 
         /// <summary>
-        /// The entry is always stored as a negative dB threshold: typing 60 becomes -60, with _db =
+        /// The entry is always stored as a negative dB threshold: typing 60 becomes -60, with _targetDb =
         /// 60.
         /// </summary>
         private void FixTargetDb()
@@ -233,7 +233,7 @@ namespace PelvaZa.FreqMgr
             {
                 targetDb.Value = 0;
             }
-            _db = Math.Abs((float)targetDb.Value);
+            _targetDb = Math.Abs((float)targetDb.Value);
             _scanTargetSigStrength = (float)targetDb.Value;
             Config.SaveSetting("ScanMinimumDb", targetDb.Value);
             _controlInterface.Perform();
@@ -250,12 +250,12 @@ namespace PelvaZa.FreqMgr
                 return;
             }
 
-            // A keyboard edit sets _mmsKeyPressed, so the first value change after a key press is
+            // A keyboard edit sets _targetDbKeyPressed, so the first value change after a key press is
             // ignored. The fix is applied on leave instead, so a value is not negated while it is
             // still being typed.
-            if(_mmsKeyPressed)
+            if(_targetDbKeyPressed)
             {
-                _mmsKeyPressed = false;
+                _targetDbKeyPressed = false;
                 return;
             }
 
@@ -265,7 +265,7 @@ namespace PelvaZa.FreqMgr
 
         private void TargetDbKeyKeyDown(object sender, KeyEventArgs e)
         {
-            _mmsKeyPressed = true;
+            _targetDbKeyPressed = true;
         }
 
         private void GroupListSelectedIndexChanged(object sender, EventArgs e)
@@ -420,13 +420,13 @@ namespace PelvaZa.FreqMgr
 
             try
             {
-                var q = (Queue)e.Argument;
-                var count = q.Count;
-                while (q.Count > 0)
+                var queue = (Queue)e.Argument;
+                var count = queue.Count;
+                while (queue.Count > 0)
                 {
                     // EnqueueFreqRecord fills the queue under the same lock.
                     FreqRecord r;
-                    lock (q) r = (FreqRecord)q.Dequeue();
+                    lock (queue) r = (FreqRecord)queue.Dequeue();
                     var freq = r.Frequency;
                     var whereClause = "Frequency = " + r.Frequency + " and Mode = '" + r.Mode + @"'";
                     // First get get the table rows associated with this frequency and mode

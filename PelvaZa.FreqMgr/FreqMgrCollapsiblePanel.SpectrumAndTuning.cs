@@ -21,9 +21,9 @@ public sealed partial class FreqMgrCollapsiblePanel
     #region Event Handlers
     private void EditPreferences(object sender, EventArgs e)
     {
-        var ccf = _conn;
+        var oldConn = _conn;
 
-        var tmp = new PreferencesSettings
+        var settings = new PreferencesSettings
             {
                 ScanSlowdownMs = _scanSlowdownMs,
                 ScanHighResolution = _scanHiRes,
@@ -63,11 +63,11 @@ public sealed partial class FreqMgrCollapsiblePanel
                 FreqAllowBulkEditDateChange = _freqAllowBulkEditDateChange
             };
 
-        using (_prefs = new Preferences(tmp))
+        using (_prefs = new Preferences(settings))
         {
             SD.ChangeColors(_prefs.Controls);
             _prefs.MakeLineSamples();
-            _prefs.Icon = _mfIcon;
+            _prefs.Icon = _parentFormIcon;
             _prefs.StartPosition = FormStartPosition.CenterParent;
 
             // ReSharper disable once LocalizableElement
@@ -79,50 +79,50 @@ public sealed partial class FreqMgrCollapsiblePanel
                 return;
             }
 
-            tmp = _prefs.ConfigData;
-            _freqCurrentDatabase = tmp.FreqCurrentDatabase;
-            _freqFreqDescFontIsBold = tmp.FreqFreqDescFontIsBold;
+            settings = _prefs.ConfigData;
+            _freqCurrentDatabase = settings.FreqCurrentDatabase;
+            _freqFreqDescFontIsBold = settings.FreqFreqDescFontIsBold;
             _descriptionFontWeight = _freqFreqDescFontIsBold ? FontStyle.Bold : FontStyle.Regular;
-            _freqMinSigStrBarPattern = tmp.FreqMinSigStrBarPattern;
-            _freqMinSigStrBarThickness = tmp.FreqMinSigStrBarThickness;
-            _freqMonitorClipboard = tmp.FreqMonitorClipboard;
-            _freqShowMinSigStrBar = tmp.FreqShowMinSigStrBar;
-            _freqShowSignalDesc = tmp.FreqShowSignalDesc;
-            _freqUnidFoundMessage = tmp.FreqUnidFoundMessage;
-            _freqUnidText = tmp.FreqUnidText;
-            _freqUpdateRadioFromDb = tmp.FreqUpdateRadioFromDb;
-            _scanEnableAudioMute = tmp.ScanEnableAudioMute;
-            _scanEnableBenchmark = tmp.ScanEnableBenchmark;
-            _scanEnableWatchdog = tmp.ScanEnableWatchdog;
-            _scanEnableCutoff = tmp.ScanEnableCutoff;
-            _scanFlaggedFreqBackColor = tmp.ScanFlaggedFreqBackcolor;
-            _scanFlaggedFreqForecolor = tmp.ScanFlaggedFreqForecolor;
-            _scanHiRes = tmp.ScanHighResolution;
-            _scanLockedFreqBackcolor = tmp.ScanLockedFreqBackcolor;
-            _scanLockedFreqForecolor = tmp.ScanLockedFreqForecolor;
-            _scanLogNewFreqs = tmp.ScanLogNewFreqs;
-            _scanNormalizeFreqs = tmp.ScanNormalizeFreqs;
-            _scanRadioSettleMs = tmp.ScanRadioSettleMs;
-            _scanSlowdownMs = tmp.ScanSlowdownMs;
-            _scanSnapToStepSize = tmp.ScanSnapToStepSize;
-            _scanUpdateDateTime = tmp.ScanUpdateDateTime;
-            _scanCutoffLockFreqs = tmp.ScanCutoffLockFreqs;
-            _scanWatchdogSkipSeconds = tmp.ScanWatchdogSkipSeconds;
-            _scanCutoffSkipSeconds = tmp.ScanCutoffSkipSeconds;
+            _freqMinSigStrBarPattern = settings.FreqMinSigStrBarPattern;
+            _freqMinSigStrBarThickness = settings.FreqMinSigStrBarThickness;
+            _freqMonitorClipboard = settings.FreqMonitorClipboard;
+            _freqShowMinSigStrBar = settings.FreqShowMinSigStrBar;
+            _freqShowSignalDesc = settings.FreqShowSignalDesc;
+            _freqUnidFoundMessage = settings.FreqUnidFoundMessage;
+            _freqUnidText = settings.FreqUnidText;
+            _freqUpdateRadioFromDb = settings.FreqUpdateRadioFromDb;
+            _scanEnableAudioMute = settings.ScanEnableAudioMute;
+            _scanEnableBenchmark = settings.ScanEnableBenchmark;
+            _scanEnableWatchdog = settings.ScanEnableWatchdog;
+            _scanEnableCutoff = settings.ScanEnableCutoff;
+            _scanFlaggedFreqBackColor = settings.ScanFlaggedFreqBackcolor;
+            _scanFlaggedFreqForecolor = settings.ScanFlaggedFreqForecolor;
+            _scanHiRes = settings.ScanHighResolution;
+            _scanLockedFreqBackcolor = settings.ScanLockedFreqBackcolor;
+            _scanLockedFreqForecolor = settings.ScanLockedFreqForecolor;
+            _scanLogNewFreqs = settings.ScanLogNewFreqs;
+            _scanNormalizeFreqs = settings.ScanNormalizeFreqs;
+            _scanRadioSettleMs = settings.ScanRadioSettleMs;
+            _scanSlowdownMs = settings.ScanSlowdownMs;
+            _scanSnapToStepSize = settings.ScanSnapToStepSize;
+            _scanUpdateDateTime = settings.ScanUpdateDateTime;
+            _scanCutoffLockFreqs = settings.ScanCutoffLockFreqs;
+            _scanWatchdogSkipSeconds = settings.ScanWatchdogSkipSeconds;
+            _scanCutoffSkipSeconds = settings.ScanCutoffSkipSeconds;
 
             // The chosen description colour is kept here so the brush and pen at the end of this
             // block are rebuilt from it.
-            var currentDesc = _freqFreqDescColor = tmp.FreqFreqDescColor;
+            var currentDesc = _freqFreqDescColor = settings.FreqFreqDescColor;
 
-            _spectrumFreqInfoLineBrush = new SolidBrush(Color.FromArgb(tmp.FreqInfoLineColor));
-            _spectrumFreqInfoTextBrush = new SolidBrush(Color.FromArgb(tmp.FreqInfoTextColor));
+            _spectrumFreqInfoLineBrush = new SolidBrush(Color.FromArgb(settings.FreqInfoLineColor));
+            _spectrumFreqInfoTextBrush = new SolidBrush(Color.FromArgb(settings.FreqInfoTextColor));
 
-            _spectrumFreqInfoVertPadding = tmp.FreqInfoVertPadding;
-            _freqShowSpectrumInfo = tmp.FreqShowSpectrumInfo;
+            _spectrumFreqInfoVertPadding = settings.FreqInfoVertPadding;
+            _freqShowSpectrumInfo = settings.FreqShowSpectrumInfo;
             // Rebuilt here so that switching spectrum info on fills the label list immediately.
             // The list is not cleared when the option is switched off.
             BuildSpectrumFrequencyList();
-            _freqAllowBulkEditDateChange = tmp.FreqAllowBulkEditDateChange;
+            _freqAllowBulkEditDateChange = settings.FreqAllowBulkEditDateChange;
 
             Config.SaveSetting("CurrentDatabase", _freqCurrentDatabase);
             Config.SaveSetting("FlaggedFreqBackColor", _scanFlaggedFreqBackColor);
@@ -154,8 +154,8 @@ public sealed partial class FreqMgrCollapsiblePanel
             Config.SaveSetting("UnidText", _freqUnidText);
             Config.SaveSetting("UpdateRadioFromDb", _freqUpdateRadioFromDb);
             Config.SaveSetting("FreqSpectrumShowInfo", _freqShowSpectrumInfo);
-            Config.SaveSetting("FreqSpectrumInfoTextColor", tmp.FreqInfoTextColor);
-            Config.SaveSetting("FreqSpectrumInfoLineColor", tmp.FreqInfoLineColor);
+            Config.SaveSetting("FreqSpectrumInfoTextColor", settings.FreqInfoTextColor);
+            Config.SaveSetting("FreqSpectrumInfoLineColor", settings.FreqInfoLineColor);
             Config.SaveSetting("FreqSpectrumInfoVertPadding", _spectrumFreqInfoVertPadding);
             Config.SaveSetting("FreqAllowBulkEditDateChange", _freqAllowBulkEditDateChange);
 
@@ -165,7 +165,7 @@ public sealed partial class FreqMgrCollapsiblePanel
             // The old connection string is compared with the new one, rather than the database
             // names, because BuildConnectionString above may have changed other parts of the
             // string.
-            if (ccf.ConnectionString != newConn.ConnectionString)
+            if (oldConn.ConnectionString != newConn.ConnectionString)
             {
                 Cursor = Cursors.WaitCursor;
                 _conn = SD.GetSqlConnection(_freqCurrentDatabase);
@@ -392,7 +392,7 @@ public sealed partial class FreqMgrCollapsiblePanel
     private void SpectrumAnalyzerMinStrBar(CustomPaintEventArgs e, int gridHeight)
     {
         //draw a line at the set level (useful in determining NFA settings)
-        float targetdbPoint = ((30 + ((gridHeight / (float)_spectrum.DisplayRange) * (_db + _controlInterface.FFTOffset))) - 1);
+        float targetdbPoint = ((30 + ((gridHeight / (float)_spectrum.DisplayRange) * (_targetDb + _controlInterface.FFTOffset))) - 1);
 
         //quick exit if line will be off the bottom.
         if (targetdbPoint > (30 + gridHeight))

@@ -32,8 +32,8 @@ namespace PelvaZa.FreqMgr
         /// </summary>
         private bool _loadingGroups = true;
         private readonly BackgroundWorker _positionGridByFreqAndDesc = new BackgroundWorker();
-        private DataSet _ds;
-        private readonly FreqMgrPanel _freqmgr;
+        private DataSet _dataSet;
+        private readonly FreqMgrPanel _freqMgrPanel;
         private readonly long _firstFreq;
         private readonly string[] _modesList;
         private string[] _filters;
@@ -42,7 +42,7 @@ namespace PelvaZa.FreqMgr
         /// One instance is reused for every StationSelected, so a listener that keeps it sees later
         /// selections overwrite it.
         /// </summary>
-        private readonly FreqRecord _fr = new FreqRecord();
+        private readonly FreqRecord _selectedRecord = new FreqRecord();
         internal Edit EditForm;
         private long _currFreq;
         private readonly SDRSharp.Common.ISharpControl _controlInterface;
@@ -83,9 +83,9 @@ namespace PelvaZa.FreqMgr
         /// </summary>
         private void ResetBrowseLiveFilter()
         {
-            lock (_ds)
+            lock (_dataSet)
             {
-                _ds.Tables[0].DefaultView.RowFilter = "";
+                _dataSet.Tables[0].DefaultView.RowFilter = "";
             }
         }
 
@@ -96,16 +96,16 @@ namespace PelvaZa.FreqMgr
             {
                 InitializeComponent();
                 _firstFreq = currFrq;
-                _freqmgr = fm;
+                _freqMgrPanel = fm;
                 _modesList = modesList;
                 _controlInterface = control;
 
                 Shared.BuildStepSizeTable();
 
-                // An empty table exists before the first LoadDgv, so code that locks _ds or reads
+                // An empty table exists before the first LoadDgv, so code that locks _dataSet or reads
                 // Tables[0] never meets null.
-                _ds = new DataSet();
-                _ds.Tables.Add(new DataTable());
+                _dataSet = new DataSet();
+                _dataSet.Tables.Add(new DataTable());
 
                 // Index 0 is "All" in the combo's item list, so there is no flag filter at start.
                 flagsFilter.SelectedIndex = 0;
@@ -129,9 +129,9 @@ namespace PelvaZa.FreqMgr
                 DefaultCellFormat.ForeColor = theme.FmsForeColor;
                 DefaultCellFormat.BackColor = theme.FmsBackColor;
 
-                _freqmgr.ScannerStateChanged += FreqMgrScannerStateChanged;
-                _freqmgr.GroupsUpdated += GroupsUpdated;
-                _freqmgr.FreqChange += FreqChanged;
+                _freqMgrPanel.ScannerStateChanged += FreqMgrScannerStateChanged;
+                _freqMgrPanel.GroupsUpdated += GroupsUpdated;
+                _freqMgrPanel.FreqChange += FreqChanged;
                 _positionGridByFreqAndDesc.DoWork += PositionGridByFreqAndDesc;
 
                 LocationChanged += BrowseLocationChanged;
@@ -436,11 +436,11 @@ namespace PelvaZa.FreqMgr
             Cursor = Cursors.WaitCursor;
 
             EditForm = null;
-            _freqmgr.EditForm = null;
+            _freqMgrPanel.EditForm = null;
             // The panel lives on, so it no longer calls this closed window.
-            _freqmgr.ScannerStateChanged -= FreqMgrScannerStateChanged;
-            _freqmgr.GroupsUpdated -= GroupsUpdated;
-            _freqmgr.FreqChange -= FreqChanged;
+            _freqMgrPanel.ScannerStateChanged -= FreqMgrScannerStateChanged;
+            _freqMgrPanel.GroupsUpdated -= GroupsUpdated;
+            _freqMgrPanel.FreqChange -= FreqChanged;
             var cols = dgv.Columns.Cast<DataGridViewColumn>().Select(c => new ColInfo
             {
                 Name = c.Name,
@@ -478,7 +478,7 @@ namespace PelvaZa.FreqMgr
 
             // Clears the panel's reference to this window. This happens even when saving the
             // layout failed.
-            _freqmgr.BrowseForm = null;
+            _freqMgrPanel.BrowseForm = null;
             Cursor = Cursors.Default;
         }
 
@@ -519,7 +519,7 @@ namespace PelvaZa.FreqMgr
         }
 
         /// <summary>
-        /// Acts only on a single selected row. Its values are copied into the reused _fr, and
+        /// Acts only on a single selected row. Its values are copied into the reused _selectedRecord, and
         /// StationSelected receives that same instance every time.
         /// </summary>
         private void DgvDoubleClick(object sender, EventArgs e)
@@ -530,7 +530,7 @@ namespace PelvaZa.FreqMgr
             }
 
             if (!SaveRowValues()) return;
-            StationSelected?.Invoke(this, new StationSelectedEventArgs(_fr));
+            StationSelected?.Invoke(this, new StationSelectedEventArgs(_selectedRecord));
         }
 
         /// <summary>
@@ -768,11 +768,11 @@ namespace PelvaZa.FreqMgr
                 #region ResetBrowseLiveFilter
 
                 ResetBrowseLiveFilter();
-                if (_ds != null)
+                if (_dataSet != null)
                 {
-                    lock (_ds)
+                    lock (_dataSet)
                     {
-                        _ds.Tables[0].DefaultView.RowFilter = "";
+                        _dataSet.Tables[0].DefaultView.RowFilter = "";
                     }
                 }
 
@@ -798,7 +798,7 @@ namespace PelvaZa.FreqMgr
                 }
 
                 dgv.ClearSelection();
-                PositionGrid(_freqmgr.CurrFreq);
+                PositionGrid(_freqMgrPanel.CurrFreq);
             }
             catch (Exception ex)
             {
@@ -904,15 +904,15 @@ namespace PelvaZa.FreqMgr
                     var filtSel = Array.IndexOf(Shared.FilterTypeArray, val);
                     // The using disposes the dialog once it closes; EditStationEdited handles a
                     // saved single-record edit.
-                    using (EditForm = new Edit(_editRec, Shared.FilterTypeArray, filtSel, _editRec.Mode, _freqmgr, _themeData))
+                    using (EditForm = new Edit(_editRec, Shared.FilterTypeArray, filtSel, _editRec.Mode, _freqMgrPanel, _themeData))
                     {
-                        _freqmgr.EditForm = EditForm;
+                        _freqMgrPanel.EditForm = EditForm;
                         EditForm.StationEdited += EditStationEdited;
                         EditForm.Icon = Icon;
                         if (EditForm.ShowDialog() != DialogResult.OK)
                         {
                             EditForm = null;
-                            _freqmgr.EditForm = null;
+                            _freqMgrPanel.EditForm = null;
                             return;
                         }
                     }
@@ -931,9 +931,9 @@ namespace PelvaZa.FreqMgr
                         rowIndx[i] = dgv.SelectedRows[i].Index;
                     }
 
-                    using (EditForm = new Edit(ids, Shared.FilterTypeArray, _modesList, _freqmgr, _themeData))
+                    using (EditForm = new Edit(ids, Shared.FilterTypeArray, _modesList, _freqMgrPanel, _themeData))
                     {
-                        _freqmgr.EditForm = EditForm;
+                        _freqMgrPanel.EditForm = EditForm;
                         EditForm.Icon = Icon;
                         // The frequency of the last entry in SelectedRows positions the reloaded
                         // grid.
@@ -942,7 +942,7 @@ namespace PelvaZa.FreqMgr
                         if (EditForm.ShowDialog() != DialogResult.OK)
                         {
                             EditForm = null;
-                            _freqmgr.EditForm = null;
+                            _freqMgrPanel.EditForm = null;
                             Cursor = Cursors.Default;
                             return;
                         }
@@ -966,7 +966,7 @@ namespace PelvaZa.FreqMgr
 
                         StationEdited?.Invoke(this, new StationEditedEventArgs(null));
                         EditForm = null;
-                        _freqmgr.EditForm = null;
+                        _freqMgrPanel.EditForm = null;
                     }
                 }
 
@@ -1020,7 +1020,7 @@ namespace PelvaZa.FreqMgr
 
                 StationEdited?.Invoke(this, new StationEditedEventArgs(_editRec));
                 _loadingGroups = false;
-                _freqmgr.EditForm = null;
+                _freqMgrPanel.EditForm = null;
             }
         }
 
@@ -1162,7 +1162,7 @@ namespace PelvaZa.FreqMgr
                 // catch at the end would silently drop the whole filter update.
                 _filters = new string[10];
                 _filterCount = 0;
-                var saveFreq = _freqmgr.CurrFreq;
+                var saveFreq = _freqMgrPanel.CurrFreq;
 
                 #region Filter Text
 
@@ -1292,7 +1292,7 @@ namespace PelvaZa.FreqMgr
                 {
                     ResetBrowseLiveFilter();
 
-                    _ds.Tables[0].DefaultView.RowFilter = newFilters;
+                    _dataSet.Tables[0].DefaultView.RowFilter = newFilters;
                 }
 
                 dgv.ClearSelection();
@@ -1402,19 +1402,19 @@ namespace PelvaZa.FreqMgr
                                    " order by d.Frequency, d.Description", conn))
                         {
                             using var da = new SQLiteDataAdapter(cmd);
-                            lock (_ds)
+                            lock (_dataSet)
                             {
                                 // Each load replaces the DataSet, so a DataView or DataRow taken
-                                // from the previous _ds no longer belongs to the grid.
-                                _ds = new DataSet();
-                                da.Fill(_ds);
+                                // from the previous _dataSet no longer belongs to the grid.
+                                _dataSet = new DataSet();
+                                da.Fill(_dataSet);
                             }
                         }
                     }
 
                     // Only rows whose SpectrumDisplay reads exactly "1" get "Yes"; all other rows
                     // keep sd empty.
-                    foreach (var dr in _ds.Tables[0].Rows.Cast<DataRow>().Where(dr =>
+                    foreach (var dr in _dataSet.Tables[0].Rows.Cast<DataRow>().Where(dr =>
                                  dr["SpectrumDisplay"].ToString() == "1"))
                     {
                         dr["sd"] = "Yes";
@@ -1425,7 +1425,7 @@ namespace PelvaZa.FreqMgr
                     // each matched through its DataPropertyName.
                     dgv.DataSource = null;
                     System.Threading.Thread.Sleep(100);
-                    dgv.DataSource = _ds.Tables[0];
+                    dgv.DataSource = _dataSet.Tables[0];
 
                     // A sort on Groups is not restored. The rows then keep the query order:
                     // frequency first, description second.
@@ -2123,7 +2123,7 @@ namespace PelvaZa.FreqMgr
         }
 
         /// <summary>
-        /// Copies the first selected row into the reused _fr. Only these fields are copied; other
+        /// Copies the first selected row into the reused _selectedRecord. Only these fields are copied; other
         /// FreqRecord members keep what they held before. An empty StepSizeValue makes int.Parse
         /// throw and shows the error box, and false is returned.
         /// </summary>
@@ -2131,29 +2131,29 @@ namespace PelvaZa.FreqMgr
         {
             try
             {
-                _fr.Callsign = dgv.SelectedRows[0].Cells["Call Sign"].Value.ToString();
-                _fr.Center = Convert.ToInt64(dgv.SelectedRows[0].Cells["Center"].Value);
-                _fr.CwShift = Convert.ToInt32(dgv.SelectedRows[0].Cells["CW Shift"].Value);
-                _fr.Date = dgv.SelectedRows[0].Cells["Last Update"].Value.ToString();
-                _fr.Description = dgv.SelectedRows[0].Cells["Description"].Value.ToString();
-                _fr.FilterBandwidth = Convert.ToInt32(dgv.SelectedRows[0].Cells["Filter Bandwidth"].Value);
-                _fr.FilterOrder = Convert.ToInt32(dgv.SelectedRows[0].Cells["Filter Order"].Value);
-                _fr.FilterType = dgv.SelectedRows[0].Cells["Filter Type"].Value.ToString();
-                _fr.Frequency = Convert.ToInt64(dgv.SelectedRows[0].Cells["Frequency"].Value);
-                _fr.Id = Convert.ToInt32(dgv.SelectedRows[0].Cells["Id"].Value);
-                _fr.Mode = dgv.SelectedRows[0].Cells["Mode"].Value.ToString();
-                _fr.Notes = dgv.SelectedRows[0].Cells["Notes"].Value.ToString();
-                _fr.Protocol = dgv.SelectedRows[0].Cells["Protocol"].Value.ToString();
-                _fr.Service = dgv.SelectedRows[0].Cells["Service"].Value.ToString();
-                _fr.ShiftEnabled = Convert.ToInt32(dgv.SelectedRows[0].Cells["Shift Enabled"].Value);
-                _fr.Shift = Convert.ToInt64(dgv.SelectedRows[0].Cells["Shift"].Value);
-                _fr.SquelchEnabled = Convert.ToInt32(dgv.SelectedRows[0].Cells["Squelch Enabled"].Value);
-                _fr.Squelch = Convert.ToInt32(dgv.SelectedRows[0].Cells["Squelch"].Value);
-                _fr.Flagged = Convert.ToInt32(dgv.SelectedRows[0].Cells["Flagged"].Value);
-                _fr.Locked = Convert.ToInt32(dgv.SelectedRows[0].Cells["Locked"].Value);
-                _fr.StepSize = int.Parse(dgv.SelectedRows[0].Cells["StepSizeValue"].Value.ToString());
-                _fr.City = dgv.SelectedRows[0].Cells["City"].Value.ToString();
-                _fr.Country = dgv.SelectedRows[0].Cells["Country"].Value.ToString();
+                _selectedRecord.Callsign = dgv.SelectedRows[0].Cells["Call Sign"].Value.ToString();
+                _selectedRecord.Center = Convert.ToInt64(dgv.SelectedRows[0].Cells["Center"].Value);
+                _selectedRecord.CwShift = Convert.ToInt32(dgv.SelectedRows[0].Cells["CW Shift"].Value);
+                _selectedRecord.Date = dgv.SelectedRows[0].Cells["Last Update"].Value.ToString();
+                _selectedRecord.Description = dgv.SelectedRows[0].Cells["Description"].Value.ToString();
+                _selectedRecord.FilterBandwidth = Convert.ToInt32(dgv.SelectedRows[0].Cells["Filter Bandwidth"].Value);
+                _selectedRecord.FilterOrder = Convert.ToInt32(dgv.SelectedRows[0].Cells["Filter Order"].Value);
+                _selectedRecord.FilterType = dgv.SelectedRows[0].Cells["Filter Type"].Value.ToString();
+                _selectedRecord.Frequency = Convert.ToInt64(dgv.SelectedRows[0].Cells["Frequency"].Value);
+                _selectedRecord.Id = Convert.ToInt32(dgv.SelectedRows[0].Cells["Id"].Value);
+                _selectedRecord.Mode = dgv.SelectedRows[0].Cells["Mode"].Value.ToString();
+                _selectedRecord.Notes = dgv.SelectedRows[0].Cells["Notes"].Value.ToString();
+                _selectedRecord.Protocol = dgv.SelectedRows[0].Cells["Protocol"].Value.ToString();
+                _selectedRecord.Service = dgv.SelectedRows[0].Cells["Service"].Value.ToString();
+                _selectedRecord.ShiftEnabled = Convert.ToInt32(dgv.SelectedRows[0].Cells["Shift Enabled"].Value);
+                _selectedRecord.Shift = Convert.ToInt64(dgv.SelectedRows[0].Cells["Shift"].Value);
+                _selectedRecord.SquelchEnabled = Convert.ToInt32(dgv.SelectedRows[0].Cells["Squelch Enabled"].Value);
+                _selectedRecord.Squelch = Convert.ToInt32(dgv.SelectedRows[0].Cells["Squelch"].Value);
+                _selectedRecord.Flagged = Convert.ToInt32(dgv.SelectedRows[0].Cells["Flagged"].Value);
+                _selectedRecord.Locked = Convert.ToInt32(dgv.SelectedRows[0].Cells["Locked"].Value);
+                _selectedRecord.StepSize = int.Parse(dgv.SelectedRows[0].Cells["StepSizeValue"].Value.ToString());
+                _selectedRecord.City = dgv.SelectedRows[0].Cells["City"].Value.ToString();
+                _selectedRecord.Country = dgv.SelectedRows[0].Cells["Country"].Value.ToString();
             }
             catch (Exception ex)
             {
@@ -2323,9 +2323,9 @@ namespace PelvaZa.FreqMgr
             try
             {
                 DataRow dr;
-                lock (_ds)
+                lock (_dataSet)
                 {
-                    dr = _ds.Tables[0].NewRow();
+                    dr = _dataSet.Tables[0].NewRow();
                 }
 
                 dr["Id"] = fr.Id;
@@ -2386,14 +2386,14 @@ namespace PelvaZa.FreqMgr
                     dr["Groups"] = sql.ExecuteScalar();
                 }
 
-                lock (_ds)
+                lock (_dataSet)
                 {
                     // The row filter is removed before adding, so the new row is visible even if
                     // it fails the current filters.
                     ResetBrowseLiveFilter();
-                    _ds.Tables[0].Rows.Add(dr);
+                    _dataSet.Tables[0].Rows.Add(dr);
                     // AcceptChanges leaves the table with no pending changes after the add.
-                    _ds.Tables[0].AcceptChanges();
+                    _dataSet.Tables[0].AcceptChanges();
                 }
 
                 SetWindowText(dgv.Rows.Count);
@@ -2656,7 +2656,7 @@ namespace PelvaZa.FreqMgr
 
             lock (_gridLocker)
             {
-                _ds.Dispose();
+                _dataSet.Dispose();
                 dgv.DataSource = null;
                 dgv.Dispose();
             }

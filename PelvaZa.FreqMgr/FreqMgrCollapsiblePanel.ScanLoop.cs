@@ -940,7 +940,7 @@ namespace PelvaZa.FreqMgr
 							scanButton.Checked = false;
 							_scanCanScan = false;
 							MessageBox.Show("That group has no frequencies, or has no unlocked frequencies", "Cannot Scan", MessageBoxButtons.OK, MessageBoxIcon.Error);
-							_ds = null;
+							_dataSet = null;
 							return;
 						}
 					}
@@ -1066,12 +1066,12 @@ namespace PelvaZa.FreqMgr
 		{
 			if (ScannerStateChanged == null) return;
 
-			_ssc = new ScannerStateChangedEventArgs
+			_scannerStateChangedEventArgs = new ScannerStateChangedEventArgs
 			{
 				IsScanning = _scanCanScan
 			};
 
-			ScannerStateChanged(this, _ssc);
+			ScannerStateChanged(this, _scannerStateChangedEventArgs);
 		}
 
 		private void AudioMute()

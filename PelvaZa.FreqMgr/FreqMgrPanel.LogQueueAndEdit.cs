@@ -35,15 +35,15 @@ namespace PelvaZa.FreqMgr
       if (_formClosing) return;
       try
       {
-        var q = (Queue)e.Argument;
+        var queue = (Queue)e.Argument;
         // The count is taken before draining so the scan table is reloaded only when this pass
         // actually held records.
-        var count = q.Count;
-        while (q.Count > 0)
+        var count = queue.Count;
+        while (queue.Count > 0)
         {
           // The scan thread fills the queue under the same lock (EnqueueFreqRecord).
           FreqRecord newRecord;
-          lock (q) newRecord = (FreqRecord)q.Dequeue();
+          lock (queue) newRecord = (FreqRecord)queue.Dequeue();
           var freq = newRecord.Frequency;
           // This filter is for DataTable.Select, not SQL. The mode is quoted as a string literal,
           // so a mode containing a single quote would break the expression.
@@ -83,9 +83,9 @@ namespace PelvaZa.FreqMgr
             // The new row id is read on the same connection right after the insert. Any other
             // insert on _conn in between would change last_insert_rowid.
             long id = 0;
-            var sdr = new SQLiteCommand("select last_insert_rowid()", _conn).ExecuteReader();
-            while (sdr.Read()) id = Convert.ToInt64(sdr[0]);
-            sdr.Dispose();
+            var reader = new SQLiteCommand("select last_insert_rowid()", _conn).ExecuteReader();
+            while (reader.Read()) id = Convert.ToInt64(reader[0]);
+            reader.Dispose();
 
             // The in-memory station table is only extended when the database insert produced a row
             // id. This keeps the Id column in step with the database.
@@ -277,10 +277,10 @@ namespace PelvaZa.FreqMgr
 
       if (m.Msg != WmClipboardupdate) return;
 
-      var iData = Clipboard.GetDataObject();
+      var clipboardData = Clipboard.GetDataObject();
       // A null data object still triggers the paste. Only clipboard content present without text
       // is ignored.
-      if (iData != null && !iData.GetDataPresent(DataFormats.Text)) return;
+      if (clipboardData != null && !clipboardData.GetDataPresent(DataFormats.Text)) return;
 
       pasteFreq.PerformClick();
     }
@@ -430,14 +430,14 @@ namespace PelvaZa.FreqMgr
           command.Parameters.AddWithValue("@description", _currDescription);
           using (var adapter = new SQLiteDataAdapter(command))
           {
-            _ds = new DataSet();
-            adapter.Fill(_ds);
+            _dataSet = new DataSet();
+            adapter.Fill(_dataSet);
           }
         }
 
-        if (_ds.Tables[0].Rows.Count > 0)
+        if (_dataSet.Tables[0].Rows.Count > 0)
         {
-          var row = _ds.Tables[0].Rows[0];
+          var row = _dataSet.Tables[0].Rows[0];
           rec.UpdatingRec = true;
           rec.Id = Convert.ToInt32(row["Id"].ToString());
           rec.Frequency = Convert.ToInt64(row["Frequency"]);
@@ -512,7 +512,7 @@ namespace PelvaZa.FreqMgr
         using (EditForm = new Edit(rec, _filterTypes, filterTypeNdx, GetCurrentMode(), this, _themeData))
         {
           EditForm.StationEdited += EditStationEdited;
-          EditForm.Icon = _mfIcon;
+          EditForm.Icon = _parentFormIcon;
           EditForm.ShowDialog();
         }
         // Cleared once the editor is closed, so the next Edit click opens a new one.

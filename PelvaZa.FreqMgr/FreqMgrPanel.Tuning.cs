@@ -52,16 +52,16 @@ namespace PelvaZa.FreqMgr
             _boldFont?.Dispose();
             _timerFont = new Font(_spectrum.Font.FontFamily, 6);
             _boldFont = new Font(_spectrum.Font, _descriptionFontWeight);
-            var tw = TextRenderer.MeasureText("C", _timerFont).Width;
-            _cutoffRect = new Rectangle(_spectrum.Width - 30 - tw, 8, tw, _timerFont.Height);
-            tw = TextRenderer.MeasureText("W", _timerFont).Width;
-            _watchdogRect = new Rectangle(_cutoffRect.Left - tw, 8, tw, _timerFont.Height);
-            tw = TextRenderer.MeasureText("T", _timerFont).Width;
-            _timerRect = new Rectangle(_watchdogRect.Left - tw, 8, tw, _timerFont.Height);
-            tw = TextRenderer.MeasureText("M", _timerFont).Width;
-            _multiRect = new Rectangle(_timerRect.Left - tw, 8, tw, _timerFont.Height);
-            tw = TextRenderer.MeasureText("[-8888dBFS]", _spectrum.Font).Width;
-            _dbRect = new Rectangle(_multiRect.Left - tw, 5, tw, _spectrum.Font.Height);
+            var textWidth = TextRenderer.MeasureText("C", _timerFont).Width;
+            _cutoffRect = new Rectangle(_spectrum.Width - 30 - textWidth, 8, textWidth, _timerFont.Height);
+            textWidth = TextRenderer.MeasureText("W", _timerFont).Width;
+            _watchdogRect = new Rectangle(_cutoffRect.Left - textWidth, 8, textWidth, _timerFont.Height);
+            textWidth = TextRenderer.MeasureText("T", _timerFont).Width;
+            _timerRect = new Rectangle(_watchdogRect.Left - textWidth, 8, textWidth, _timerFont.Height);
+            textWidth = TextRenderer.MeasureText("M", _timerFont).Width;
+            _multiRect = new Rectangle(_timerRect.Left - textWidth, 8, textWidth, _timerFont.Height);
+            textWidth = TextRenderer.MeasureText("[-8888dBFS]", _spectrum.Font).Width;
+            _dbRect = new Rectangle(_multiRect.Left - textWidth, 5, textWidth, _spectrum.Font.Height);
             _descRect = new Rectangle(0, 5, _dbRect.Left, _spectrum.Font.Height);
         }
 
@@ -306,9 +306,9 @@ namespace PelvaZa.FreqMgr
                 _displayFrequencies.Clear();
             }
 
-            var iHalf = _controlInterface.RFDisplayBandwidth / 2;
-            var leftFreq = _controlInterface.CenterFrequency - iHalf;
-            var rightFreq = _controlInterface.CenterFrequency + iHalf;
+            var halfBandwidth = _controlInterface.RFDisplayBandwidth / 2;
+            var leftFreq = _controlInterface.CenterFrequency - halfBandwidth;
+            var rightFreq = _controlInterface.CenterFrequency + halfBandwidth;
             try
             {
                 var stmt =
@@ -325,9 +325,9 @@ namespace PelvaZa.FreqMgr
                         var thisData = row["Description"].ToString();
                         if (thisFreq != lastFoundFreq)
                         {
-                            var df = new SpectrumFrequency {Frequency = thisFreq, Data = thisData};
+                            var spectrumFrequency = new SpectrumFrequency {Frequency = thisFreq, Data = thisData};
 
-                            _displayFrequencies.Add(df);
+                            _displayFrequencies.Add(spectrumFrequency);
                             lastFoundFreq = thisFreq;
                         }
                     }
@@ -480,7 +480,7 @@ namespace PelvaZa.FreqMgr
             }
         }
 
-        private void MfKeyDown(object sender, KeyEventArgs e)
+        private void ParentFormKeyDown(object sender, KeyEventArgs e)
         {
             var m = new Message {Msg = WmSyskeydown};
             ProcessCmdKey(ref m, e.KeyData);
@@ -557,15 +557,15 @@ namespace PelvaZa.FreqMgr
                 case Keys.Control | Keys.Alt | Keys.PageUp:
                     double freq = _controlInterface.Frequency;
                     double stepSize = _controlInterface.StepSize;
-                    var sf = Math.Ceiling(freq / stepSize) * stepSize;
-                    _controlInterface.Frequency = Convert.ToInt64(sf);
+                    var stepAbove = Math.Ceiling(freq / stepSize) * stepSize;
+                    _controlInterface.Frequency = Convert.ToInt64(stepAbove);
                     break;
 
                 case Keys.Control | Keys.Alt | Keys.PageDown:
                     double freq2 = _controlInterface.Frequency;
                     double stepSize2 = _controlInterface.StepSize;
-                    var sf2 = Math.Floor(freq2 / stepSize2) * stepSize2;
-                    _controlInterface.Frequency = Convert.ToInt64(sf2);
+                    var stepBelow = Math.Floor(freq2 / stepSize2) * stepSize2;
+                    _controlInterface.Frequency = Convert.ToInt64(stepBelow);
                     break;
 
                 case Keys.Control | Keys.Alt | Keys.I:
@@ -623,8 +623,8 @@ namespace PelvaZa.FreqMgr
 
         private static void NudSelectAll(object sender, EventArgs e)
         {
-            var temp = (NumericUpDown) sender;
-            temp.Select(0, temp.Text.Length);
+            var nud = (NumericUpDown) sender;
+            nud.Select(0, nud.Text.Length);
         }
 
         private void CopyFreqClick(object sender, EventArgs e)

@@ -30,9 +30,9 @@ public sealed partial class FreqMgrPanel : UserControl
     internal Browse BrowseForm;
     internal Edit EditForm;
     private bool _inLoadEvent = true;
-    private DataSet _ds;
+    private DataSet _dataSet;
     private FontStyle _descriptionFontWeight;
-    private Form _mf;
+    private Form _parentForm;
     private Groups _groupForm;
     private string _currCallsign = string.Empty;
     private string _currDate = string.Empty;
@@ -43,13 +43,13 @@ public sealed partial class FreqMgrPanel : UserControl
 
     private DataTable _stationTable = new();
 
-    private Icon _mfIcon;
+    private Icon _parentFormIcon;
     private int _scanFreqPtr = -1;
     private BackgroundWorker _queueMgr = new();
     private DataTable _scanFreqTable = new();
     private Pen _sigStrengthBarPen;
     private Protocols _protocolForm;
-    private ScannerStateChangedEventArgs _ssc;
+    private ScannerStateChangedEventArgs _scannerStateChangedEventArgs;
     private bool _freqShowSignalDesc = true;
     private bool _freqShowMinSigStrBar = true;
     private Services _serviceForm;
@@ -77,7 +77,7 @@ public sealed partial class FreqMgrPanel : UserControl
     private const int WmClipboardupdate = 797;
     private const int WmKeydown = 256;
     private const int WmSyskeydown = 260;
-    private float _db;
+    private float _targetDb;
     private float _freqMinSigStrBarThickness;
     private int _freqMinSigStrBarPattern;
     private long _hiFreq;
@@ -121,7 +121,7 @@ public sealed partial class FreqMgrPanel : UserControl
     private int _airFilterOrder;
     private bool _airSnapToGrid;
     private bool _airSquelchEnabled;
-    private bool _mmsKeyPressed;
+    private bool _targetDbKeyPressed;
     private bool _useAeroChannelSpacing;
     private bool _scanEnableBenchmark;
     private bool _scanEnableWatchdog;

@@ -30,7 +30,6 @@ namespace PelvaZa.FreqMgr
         private SQLiteDataAdapter _dataAdapter;
         private DataTable _dataTable;
         private BindingSource _bSource;
-        private GroupsUpdatedEventArgs _gupd;
 
         private string _currThemeName;
 
@@ -113,8 +112,7 @@ namespace PelvaZa.FreqMgr
             {
                 return true;
             }
-            _gupd = new GroupsUpdatedEventArgs();
-            GroupsUpdated(this, _gupd);
+            GroupsUpdated(this, new GroupsUpdatedEventArgs());
             return true;
         }
 
@@ -146,12 +144,11 @@ namespace PelvaZa.FreqMgr
                     // next SaveData writes that removal.
                     if (Convert.ToString(dgv.SelectedRows[0].Cells["Id"].Value) != string.Empty)
                     {
-                        using var _conn = Shared.GetSqlConnection();
-                        using var _nonQryCmd = new SQLiteCommand("delete from GroupFreq where GroupId = @groupId", _conn);
-                        _nonQryCmd.Parameters.AddWithValue("@groupId", dgv.SelectedRows[0].Cells["Id"].Value);
-                        _nonQryCmd.ExecuteNonQuery();
-                        _gupd = new GroupsUpdatedEventArgs();
-                        GroupsUpdated?.Invoke(this, _gupd);
+                        using var conn = Shared.GetSqlConnection();
+                        using var cmd = new SQLiteCommand("delete from GroupFreq where GroupId = @groupId", conn);
+                        cmd.Parameters.AddWithValue("@groupId", dgv.SelectedRows[0].Cells["Id"].Value);
+                        cmd.ExecuteNonQuery();
+                        GroupsUpdated?.Invoke(this, new GroupsUpdatedEventArgs());
                     }
                     break;
             }
@@ -248,29 +245,29 @@ namespace PelvaZa.FreqMgr
             dgv.DataSource = _bSource;
 
             // Id stays bound while hidden, because deletes and updates need it.
-            var _c = dgv.Columns["Id"];
-            if (_c is not null)
+            var idColumn = dgv.Columns["Id"];
+            if (idColumn is not null)
             {
-                _c.Visible = false;
+                idColumn.Visible = false;
             }
 
-            var _g = dgv.Columns["Name"];
-            if (_g is not null)
+            var nameColumn = dgv.Columns["Name"];
+            if (nameColumn is not null)
             {
-                _g.SortMode = DataGridViewColumnSortMode.Automatic;
+                nameColumn.SortMode = DataGridViewColumnSortMode.Automatic;
             }
             // An explicit sort makes the header show the ascending glyph set below.
             dgv.Sort(dgv.Columns["Name"], ListSortDirection.Ascending);
-            _g = dgv.Columns["Name"];
-            if (_g is not null)
+            nameColumn = dgv.Columns["Name"];
+            if (nameColumn is not null)
             {
-                _g.HeaderCell.SortGlyphDirection = SortOrder.Ascending;
+                nameColumn.HeaderCell.SortGlyphDirection = SortOrder.Ascending;
             }
             Shared.KeepNewNameRow(dgv, _dataTable);
 
             // Creating the builder is what lets Update generate insert, update and delete commands
             // from the select. The variable is not read again.
-            var _cmdBldr = new SQLiteCommandBuilder(_dataAdapter);
+            var commandBuilder = new SQLiteCommandBuilder(_dataAdapter);
 
             // These are attached after the constructor restored size and location, so restoring
             // them does not trigger a save.

@@ -58,7 +58,7 @@ namespace PelvaZa.FreqMgr
         {
             try
             {
-                using (BrowseForm = new Browse(_controlInterface.Frequency, this, Modes, _controlInterface, _themeData) { Icon = _mfIcon })
+                using (BrowseForm = new Browse(_controlInterface.Frequency, this, Modes, _controlInterface, _themeData) { Icon = _parentFormIcon })
                 {
                     BrowseForm.StationSelected += BrowseFormStationSelected;
                     BrowseForm.StationEdited += BrowseFormStationEdited;
@@ -127,7 +127,7 @@ namespace PelvaZa.FreqMgr
                 // returns.
                 if (_groupForm != null) return;
 
-                _groupForm = new Groups(_themeData) { Icon = _mfIcon };
+                _groupForm = new Groups(_themeData) { Icon = _parentFormIcon };
                 _groupForm.GroupsUpdated += GroupFormGroupsUpdated;
                 _groupForm.ShowDialog();
                 _groupForm = null;
@@ -199,7 +199,7 @@ namespace PelvaZa.FreqMgr
             {
                 if (_protocolForm != null) return;
 
-                _protocolForm = new Protocols(_themeData) { Icon = _mfIcon };
+                _protocolForm = new Protocols(_themeData) { Icon = _parentFormIcon };
                 _protocolForm.RowDeleted += ProtocolDeleted;
                 _protocolForm.ShowDialog();
                 _protocolForm.Refresh();
@@ -233,7 +233,7 @@ namespace PelvaZa.FreqMgr
             {
                 if (_serviceForm != null) return;
 
-                _serviceForm = new Services(_themeData) { Icon = _mfIcon };
+                _serviceForm = new Services(_themeData) { Icon = _parentFormIcon };
                 _serviceForm.RowDeleted += ServiceDeleted;
                 Shared.ChangeControlColors(this, _serviceForm.Controls);
                 _serviceForm.ShowDialog();

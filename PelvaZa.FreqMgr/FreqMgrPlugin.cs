@@ -33,7 +33,7 @@ namespace PelvaZa.FreqMgr
 
         #endregion Declarations
 
-        #region Contructors / Destructure / Dispose
+        #region Dispose
 
         /// <summary>
         /// Only the panel is released. It is null if the host never asked for the GUI.
@@ -57,17 +57,7 @@ namespace PelvaZa.FreqMgr
             GC.SuppressFinalize(this);
         }
 
-        #endregion Constructors / Destructure / Dispose
-
-        #region Events
-
-
-
-
-
-
-
-        #endregion Events
+        #endregion Dispose
 
         #region Production Methods
 
