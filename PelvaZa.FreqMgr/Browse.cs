@@ -1087,14 +1087,14 @@ namespace PelvaZa.FreqMgr
         /// </summary>
         private void GroupsUpdated(object sender, FreqMgrPanel.GroupsUpdatedEventArgs e)
         {
-            var s = NeitherText;
-            if (groupFilter.SelectedItem is DataRowView { } o)
+            var groupName = NeitherText;
+            if (groupFilter.SelectedItem is DataRowView { } rowView)
             {
-                s = o.Row["Name"].ToString();
+                groupName = rowView.Row["Name"].ToString();
             }
 
             LoadGroupList();
-            groupFilter.SelectedIndex = groupFilter.FindStringExact(s, 0);
+            groupFilter.SelectedIndex = groupFilter.FindStringExact(groupName, 0);
             if (groupFilter.SelectedIndex == -1)
             {
                 groupFilter.SelectedIndex = groupFilter.FindStringExact(NeitherText, 0);
@@ -1102,7 +1102,7 @@ namespace PelvaZa.FreqMgr
             }
             else
             {
-                groupFilter.Text = s;
+                groupFilter.Text = groupName;
             }
         }
 

@@ -20,12 +20,12 @@ namespace PelvaZa.FreqMgr
         {
             get
             {
-                var p = base.CreateParams;
+                var cp = base.CreateParams;
                 // 0x2000000 is WS_EX_COMPOSITED, which makes Windows paint the form and its
                 // children double-buffered, so the owner-drawn list doesn't flicker as decisions
                 // arrive.
-                p.ExStyle |= 0x2000000;
-                return p;
+                cp.ExStyle |= 0x2000000;
+                return cp;
             }
         }
 
@@ -97,7 +97,7 @@ namespace PelvaZa.FreqMgr
                 return;
             }
             var data = string.Empty;
-            var txt = new System.Text.StringBuilder();
+            var sb = new System.Text.StringBuilder();
             foreach (ListViewItem item in lv.Items)
             {
                 // Rows are told apart by their Tag, so every item needs a non-null Tag. A Tag that
@@ -112,13 +112,13 @@ namespace PelvaZa.FreqMgr
                     // 80-dash dividers. For example, a 95-character name keeps only its first 80.
                     data = item.Name.PadRight(80).Substring(0, 80);
                 }
-                txt.AppendLine(data);
+                sb.AppendLine(data);
             }
             try
             {
-                Clipboard.SetText(txt.ToString());
-                var src = (Control)sender;
-                _copyResult.Show("Copied OK", this, new Point(src.Left + src.Width +5, listPanel.Height - 3), 2000);
+                Clipboard.SetText(sb.ToString());
+                var button = (Control)sender;
+                _copyResult.Show("Copied OK", this, new Point(button.Left + button.Width +5, listPanel.Height - 3), 2000);
             }
             catch
             {
@@ -168,20 +168,20 @@ namespace PelvaZa.FreqMgr
         private void fontSmaller_Click(object sender, EventArgs e)
         {
             // Sizes below 1 point are refused, so the smallest font is 1 point.
-            var s = _lvFont.Size - 1;
-            if (s < 1) return;
+            var size = _lvFont.Size - 1;
+            if (size < 1) return;
             var oldFont = _lvFont;
-            _lvFont = new Font(lv.Font.FontFamily, s);
-            Shared.ScanDecFontSize(ref lv, s);
+            _lvFont = new Font(lv.Font.FontFamily, size);
+            Shared.ScanDecFontSize(ref lv, size);
             oldFont.Dispose();
         }
 
         private void fontLarger_Click(object sender, EventArgs e)
         {
-            var s = _lvFont.Size + 1;
+            var size = _lvFont.Size + 1;
             var oldFont = _lvFont;
-            _lvFont = new Font(lv.Font.FontFamily, s);
-            Shared.ScanDecFontSize(ref lv, s);
+            _lvFont = new Font(lv.Font.FontFamily, size);
+            Shared.ScanDecFontSize(ref lv, size);
             oldFont.Dispose();
         }
 
