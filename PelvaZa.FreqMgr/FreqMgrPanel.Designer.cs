@@ -555,6 +555,7 @@ namespace PelvaZa.FreqMgr
             groupList.Name = "groupList";
             groupList.Size = new System.Drawing.Size(220, 28);
             groupList.TabIndex = 14;
+            groupList.SelectedIndexChanged += new System.EventHandler(this.GroupListSelectedIndexChanged);
             // 
             // scanTargetPanel
             // 

@@ -107,6 +107,8 @@ namespace PelvaZa.Tests
                 // The group list shows inside the panel, where a user can pick from it.
                 Assert.True(panel.ClientRectangle.Contains(panel.RectangleToClient(groupList.RectangleToScreen(groupList.ClientRectangle))));
                 groupList.SelectedIndex = groupList.FindStringExact("Air");
+                // The picked group is kept for the next start.
+                Assert.Equal("Air", FmsConfig.GetStringSetting("ScanSelectedGroup", null));
                 var tuned = Tuned(host);
 
                 Scan(panel);
