@@ -32,8 +32,9 @@ namespace PelvaZa.Tests
             Assert.True(Host.Pump(() => browse.IsDisposed));
         }
 
+        // Read on Browse's own thread, which may be refilling the grid meanwhile.
         private static string[] Column(DataGridView dgv, string name) =>
-            dgv.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[name].Value)).ToArray();
+            (string[])dgv.Invoke(new Func<string[]>(() => dgv.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[name].Value)).ToArray()));
 
         private static void Select(DataGridView dgv, int row)
         {
